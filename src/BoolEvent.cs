@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Event/Bool Event")]
+public class BoolEvent : BaseEvent<bool>
+{
+}

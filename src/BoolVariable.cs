@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Variables/Bool Variable")]
+public class BoolVariable : BaseVariable<bool>
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Data/Color Data")]
+public class ColorData : ScriptableObject
+{
+    [ColorUsage(true,true)] public Color Color;
+}

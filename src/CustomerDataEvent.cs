@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[CreateAssetMenu(menuName = "Event/CustomerDataEvent")]
+public class CustomerDataEvent : BaseEvent<CustomerData>
+{
+
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[CreateAssetMenu(menuName = "Event/DisasterInformationEvent")]
+public class DisasterInformationEvent : BaseEvent<DisasterInformation>
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Event/GameEvent")]
+public class GameEvent : BaseEvent
+{
+}

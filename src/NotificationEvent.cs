@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[CreateAssetMenu(menuName = "Event/NotificationEvent")]
+public class NotificationEvent : BaseEvent<NotificationData>
+{
+
+}

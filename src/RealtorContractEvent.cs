@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[CreateAssetMenu(menuName = "Event/RealtorContractEvent")]
+public class RealtorContractEvent : BaseEvent<RealtorContract>
+{
+    
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Event/String Event")]
+public class StringEvent : BaseEvent<string>
+{
+}
