@@ -143,7 +143,7 @@ public class BuildCreator : MonoBehaviour
             {
                 if (ctx.phase == InputActionPhase.Performed || ctx.phase == InputActionPhase.Canceled)
                 {
-                    if (selectedObj.PlaceType == PlaceType.TileByTile)
+                    if (selectedObj.PlaceType == PlaceType.Single)
                     {
                         DrawItem();
                     }

@@ -32,7 +32,7 @@ public abstract class BuildingHandler : MonoBehaviour
     /// <summary>
     /// Returns the position and direction vector of the entrance
     /// </summary>
-    public abstract (Vector3Int, Vector3) GetEntrance();
+    public abstract (Vector3Int position, Vector3 direction) GetEntrance();
     
     /// <summary>
     /// Sets the position and direction vector of the entrance and additional objects like signs 

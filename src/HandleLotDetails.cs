@@ -198,7 +198,7 @@ public class HandleLotDetails : BuildingHandler
         return lotManager.CanBeReleased();
     }
     
-    public override (Vector3Int, Vector3) GetEntrance()
+    public override (Vector3Int position, Vector3 direction) GetEntrance()
     {
         return (lotManager.GetLotInformation().EntranceTilePosition, lotManager.GetLotInformation().EntranceDirection);
     }

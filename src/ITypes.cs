@@ -17,7 +17,7 @@ public enum InfoPopupScreens
 
 public enum NotificationImportance
 {
-    Low, High
+    Low, Normal, High
 }
 
 public enum PlaceType

@@ -1,4 +1,3 @@
-using Gameplay.Events;
 using UnityEngine;
 using UnityEngine.UIElements;
 

@@ -99,9 +99,9 @@ public class LotInformation
 
     public bool SellsProduct(ProductData productData)
     {
-        // A lot without a shop, or one that is renovating, in disaster or otherwise not Running,
+        // A lot without a shop, or one that is renovating, in disaster or otherwise not Contract,
         // sells nothing.
-        if (!ContractData.ShopData || lotState != LotState.Running)
+        if (!ContractData.ShopData || lotState != LotState.Contract)
         {
             return false;
         }

@@ -18,14 +18,14 @@ public class NotificationData
     public int Duration { get; set; }
 
     /// <summary>
-    /// Duration defaults to int.MaxValue when it is not given.
+    /// Importance defaults to Normal and Duration (priority, in days) to int.MaxValue.
     /// </summary>
-    public NotificationData(string text, Sprite icon, UnityAction clickAction, NotificationImportance importance, int duration = int.MaxValue)
+    public NotificationData(string text, Sprite icon, UnityAction clickAction, NotificationImportance importance = NotificationImportance.Normal, int priority = int.MaxValue)
     {
         Text = text;
         Icon = icon;
         ClickAction = clickAction;
         Importance = importance;
-        Duration = duration;
+        Duration = priority;
     }
 }

@@ -107,7 +107,7 @@ public class RealtorScreen : MonoBehaviour
                     new StyleBackground(realtor.Image);
                 CheckHireButton();
 
-                if (realtor.BenefitType == RealtorBenefit.NoBenefit)
+                if (realtor.BenefitType == RealtorBenefit.NoFilters)
                 {
                     DisableToggles(productToggles);
                     EnableToggles(categoryToggles, true);
@@ -175,7 +175,7 @@ public class RealtorScreen : MonoBehaviour
         foreach (var product in availableShops.GetAvailableProducts())
         {
             var toggle = filterToggleTemplate.Instantiate().Q<FilterToggle>();
-            toggle.SetToggle(product.name);
+            toggle.SetToggle(product.name, product.icon.texture);
             toggle.ValueChanged.AddListener(ProductClicked);
             toggle.Value = true;
             toggle.userData = product;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CustomEvents;
-using DataDefinitions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;

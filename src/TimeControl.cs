@@ -1,4 +1,3 @@
-using CustomEvents;
 using UnityEngine;
 using UnityEngine.UIElements;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using CustomEvents;
 using UnityEngine;
 
 public class TimeManager : MonoBehaviour
