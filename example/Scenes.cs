@@ -221,10 +221,11 @@ public class Scenes
         mall.AddComponent<HandleMallDetails>();
         mall.AddComponent<Collider2D>();
         Obj("Entrance", null, new Vector3(-8, -3), "Entrance").AddComponent<Collider2D>();
-        Set(Obj("CustomerSpawner", null, new Vector3(-8, -3)).AddComponent<CustomerSpawner>(),
-            ("customerPrefab", customerPrefab), ("carPrefab", carPrefab),
+        var spawner = Obj("CustomerSpawner", null, new Vector3(-8, -3)).AddComponent<CustomerSpawner>();
+        Set(spawner, ("customerPrefab", customerPrefab), ("carPrefab", carPrefab),
             ("firstnames", new[] { "Anna", "Ben", "Clara", "David", "Eva", "Felix" }),
             ("lastnames", new[] { "Huber", "Maier", "Gruber", "Wagner", "Bauer" }));
+        On(spawner.gameObject, "monthPassed", spawner.MonthPassed);
         var parking = Obj("ParkingLotManager").AddComponent<ParkingLotManager>();
         On<Car>(parking.gameObject, "requestParkingLot", parking.RegisterCar);
         On<Car>(parking.gameObject, "leaveParkingLot", parking.FreeParkingLot);

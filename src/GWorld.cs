@@ -1,7 +1,8 @@
 /*
  * A single global world shared by all agents, holding the shared world state and the list of shops
- * shoppers can visit. Shops are registered through AddShop, and VisitShop filters them by category
- * and rating through each shop's LotManager, then picks one at random.
+ * shoppers can visit. Each lot registers itself through AddShop and leaves through RemoveShop when
+ * destroyed, and VisitShop filters them by category and rating through each shop's LotManager,
+ * then picks one at random.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,6 +31,11 @@ public sealed class GWorld
     {
         // There is no duplicate check, so a shop added twice is twice as likely to be chosen.
         shops.Add(s);
+    }
+
+    public void RemoveShop(GameObject s)
+    {
+        shops.Remove(s);
     }
 
     public GameObject VisitShop(ShopCategoryData shopCategoryData, int rating)

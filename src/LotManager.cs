@@ -66,6 +66,7 @@ public class LotManager : MonoBehaviour
         lotInformation = new LotInformation { Upkeep = upkeep, MaintenanceLevel = 0, ContractData = contractData };
 
         lotInformationList.Add(lotInformation);
+        GWorld.Instance.AddShop(gameObject);
 
         lotDetails = GetComponent<HandleLotDetails>();
 
@@ -125,6 +126,11 @@ public class LotManager : MonoBehaviour
         contractWillEndNotificationData = new NotificationData("The contract will end soon!",
                                                                null,
                                                                lotDetails.NotificationClick);
+    }
+
+    private void OnDestroy()
+    {
+        GWorld.Instance.RemoveShop(gameObject);
     }
 
     private void Start()
