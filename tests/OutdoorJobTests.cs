@@ -15,8 +15,8 @@ public class OutdoorJobTests
     public static string[] Where(Game game, string name) =>
         game.Run("objects").Split('\n').Where(l => l.StartsWith(name + " ")).Select(l => l.Substring(name.Length + 1).Trim()).ToArray();
 
-    private static string PricePreview() =>
-        Game.Find<MeshRenderer>("PricePreview").enabled ? Game.Find<TMPro.TextMeshPro>("PricePreview").text : null;
+    /// <summary>The world text the `objects` command shows on the first active object with this name, or null.</summary>
+    public static string Shown(Game game, string name) => Where(game, name).FirstOrDefault()?.Split('"') is { Length: 3 } parts ? parts[1] : null;
 
     [Theory]
     [InlineData("GrassBtn", "Environment", "(-3, -3) Grass", "-€ 50", "€ 49.950")]
@@ -26,16 +26,16 @@ public class OutdoorJobTests
         var game = new Game();
         Assert.DoesNotContain("#" + button, game.Screen());
         game.Run("click BuildButton", "click " + button, "point -2.5 -2.5", "wait 0.1");
-        Assert.Equal(price, PricePreview());
+        Assert.Equal(price, Shown(game, "PricePreview"));
 
         game.Run("tap -2.5 -2.5");
         Assert.Contains(tile, game.Run("tiles " + map));
         Assert.Equal(balance, game.Text("moneyText"));
-        Assert.Equal(price, Game.Find<TMPro.TextMeshPro>("PriceTag(Clone)").text);
+        Assert.Equal(price, Shown(game, "PriceTag(Clone)"));
         Assert.Equal(1, Game.Find<NavMeshSurface>("NavMesh").buildCount);
 
         game.Run("key Cancel", "tap 1.5 -1.5", "click BuildButton");
-        Assert.Null(PricePreview());
+        Assert.Null(Shown(game, "PricePreview"));
         Assert.Equal("", game.Run("tiles BuildPreview"));
         Assert.Equal(balance, game.Text("moneyText"));
         Assert.DoesNotContain("#" + button, game.Screen());
@@ -66,7 +66,7 @@ public class OutdoorJobTests
         Assert.Contains("(-2.5, -2.5)", Where(game, "Car(Clone)"));
 
         game.Run("click EraseBtn", "point -1.5 -1.5", "wait 0.1", "point -2.5 -2.5", "wait 0.1");
-        Assert.Equal("€ 500", PricePreview());
+        Assert.Equal("€ 500", Shown(game, "PricePreview"));
         game.Run("tap -2.5 -2.5");
         Assert.Equal("€ 50.000", game.Text("moneyText"));
         Assert.Equal("", game.Run("tiles Street"));

@@ -40,7 +40,7 @@ public class OutdoorRuleTests
         Assert.Equal("€ 49.750", game.Text("moneyText"));
 
         game.Run("click EraseBtn", "point -1.5 -1.5", "wait 0.1", "point -2.5 -2.5", "wait 0.1");
-        Assert.Equal("€ 200", Game.Find<TMPro.TextMeshPro>("PricePreview").text);
+        Assert.Equal("€ 200", Shown(game, "PricePreview"));
         game.Run("tap -2.5 -2.5");
         Assert.Equal("", game.Run("tiles Deco"));
         Assert.Equal("(-3, -3) Grass\n", game.Run("tiles Environment"));
