@@ -221,7 +221,9 @@ public class Scenes
         mall.AddComponent<HandleMallDetails>();
         mall.AddComponent<Collider2D>();
         Obj("Entrance", null, new Vector3(-8, -3), "Entrance").AddComponent<Collider2D>();
-        Set(Obj("CustomerSpawner", null, new Vector3(-8, -3)).AddComponent<CustomerSpawner>(),
+        var spawner = Obj("CustomerSpawner", null, new Vector3(-8, -3)).AddComponent<CustomerSpawner>();
+        On(spawner.gameObject, "monthPassed", spawner.MonthPassed);
+        Set(spawner,
             ("customerPrefab", customerPrefab), ("carPrefab", carPrefab),
             ("firstnames", new[] { "Anna", "Ben", "Clara", "David", "Eva", "Felix" }),
             ("lastnames", new[] { "Huber", "Maier", "Gruber", "Wagner", "Bauer" }));
@@ -335,7 +337,9 @@ public class Scenes
         Set(overview, ("overviewTemplate", Uxml("Templates/Overview")));
         var moneyScreen = Obj("Money", infoPopup).AddComponent<MoneyScreen>();
         Set(moneyScreen, ("moneyScreenTemplate", Uxml("Templates/MoneyScreen")));
-        Set(Obj("Transactions", infoPopup).AddComponent<DisplayTransactions>(), ("transactionMonthListTemplate", Uxml("Templates/TransactionMonth")));
+        var transactions = Obj("Transactions", infoPopup).AddComponent<DisplayTransactions>();
+        Set(transactions, ("transactionMonthListTemplate", Uxml("Templates/TransactionMonth")));
+        On(transactions.gameObject, "monthPassed", transactions.MoveListsByOneMonth);
         Set(Obj("Loans", infoPopup).AddComponent<DisplayLoans>(), ("loanInfoTemplate", Uxml("Templates/LoanInfo")), ("loanInfos", loans));
         Set(Obj("LotList", infoPopup).AddComponent<LotListInfoScreen>(), ("lotInfoContainer", Uxml("Templates/LotList")), ("lotInfoTemplate", Uxml("Templates/LotInfo")));
         Set(Obj("Marketing", infoPopup).AddComponent<MarketingScreen>(), ("marketingScreen", Uxml("Templates/Marketing")));
