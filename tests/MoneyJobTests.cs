@@ -14,6 +14,8 @@ public class MoneyJobTests
         return (T)component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component);
     }
 
+    internal static string Euro(float amount) => amount.ToString("C0", System.Globalization.CultureInfo.CreateSpecificCulture("de-AT"));
+
     [Fact]
     public void MonthEndBooksRentLoanRatesUpkeepAndMarketingAndKeepsTheCashflow()
     {
@@ -29,8 +31,7 @@ public class MoneyJobTests
         Assert.Equal("€ 54.825", game.Text("moneyText"));
 
         game.Run("click InformationButton");
-        var cashflow = transactions.Sum(t => t.Amount).ToString("C0", System.Globalization.CultureInfo.CreateSpecificCulture("de-AT"));
-        Assert.Equal("Cashflow: " + cashflow, game.Text("CashflowLabel"));
+        Assert.Equal("Cashflow: " + Euro(transactions.Sum(t => t.Amount)), game.Text("CashflowLabel"));
         Assert.Empty(game.Exceptions);
     }
 
@@ -56,5 +57,69 @@ public class MoneyJobTests
         game.Run("click RestartButton", "wait 0.1");
         Assert.Equal("€ 50.000", game.Text("moneyText"));
         Assert.Contains("MoneyGuyImage", game.Screen());
+    }
+
+    [Fact]
+    public void FinancesListsThisMonthsSumsPerTypeAndTotalMovingOnEachMonthWithTabs()
+    {
+        var game = new Game();
+        game.Run("wait 28.7", "click FinancesButton");
+        Assert.Equal("2 M 1 Y", game.Text("MonthLabel"));
+        Assert.Equal("1 M 1 Y", game.Text("MonthLabel", 2));
+        var transactions = Field<TransactionData>("MoneyManager", "transactionData").GetTransactions();
+        Assert.Equal(Euro(transactions.Where(t => t.Month == 1).Sum(t => t.Amount)), game.Text("SumLabel", 2));
+        var january = GameObject.Find("InfoPopup").GetComponent<UIDocument>().rootVisualElement.Q<ScrollView>("TransactionScrollView")[1];
+        var sums = january.Q<VisualElement>("TransactionList").Children().Cast<Label>().ToArray();
+        Assert.Equal(("€ 2.700", Color.green), (sums[0].text, sums[0].style.color.value));
+        Assert.Equal(("-€ 3.000", Color.red), (sums[5].text, sums[5].style.color.value));
+        Assert.Equal(Color.red, january.Q<Label>("SumLabel").style.color.value);
+
+        game.Run("click LoanButton");
+        Assert.Contains("#LoanContainer", game.Screen());
+        Assert.DoesNotContain("#TransactionScrollView", game.Screen());
+        game.Run("click TransactionsButton");
+        Assert.Contains(".selected", game.Line("TransactionsButton"));
+        Assert.DoesNotContain("#LoanContainer", game.Screen());
+    }
+
+    [Fact]
+    public void LoanTakenBySliderIsPaidMonthlyAndRepaidEarly()
+    {
+        var game = new Game();
+        game.Run("click FinancesButton", "click LoanButton", "slide MoneySlider 50");
+        Assert.Equal(("€ 10.000", "€ 875"), (game.Text("LoanAmountLabel"), game.Text("MonthlyRate")));
+
+        game.Run("click TakeLoanButton");
+        Assert.Equal("€ 60.000", game.Text("moneyText"));
+        Assert.Contains("(disabled)", game.Line("MoneySlider"));
+        Assert.Equal(("Total remaining balance", "Repay loan"), (game.Text("LoanDescription"), game.Text("TakeLoanButton")));
+
+        game.Run("click CloseButton", "wait 28.7", "click FinancesButton", "click LoanButton");
+        Assert.Equal("€ 58.825", game.Text("moneyText"));
+        Assert.Equal(("€ 9.125", "per month for 11 months"), (game.Text("LoanAmountLabel"), game.Text("DurationLabel")));
+
+        game.Run("click TakeLoanButton");
+        Assert.Equal("€ 49.700", game.Text("moneyText"));
+        Assert.Equal(("Total amount", "€ 20.000", "Take loan"), (game.Text("LoanDescription"), game.Text("LoanAmountLabel"), game.Text("TakeLoanButton")));
+        Assert.DoesNotContain("(disabled)", game.Line("MoneySlider"));
+        Assert.Equal("Active loans: 0", game.Text("GoalStatus", 3));
+    }
+
+    [Fact]
+    public void MarketingSlidersSetTheMonthlyCostChargedAtMonthEndAndTheCustomersPerMonth()
+    {
+        var game = new Game();
+        var customers = Field<CustomerDataList>("CustomerSpawner", "customers");
+        int arrived = customers.Count();
+        customers.ElementAdded.AddListener(_ => arrived++);
+        game.Run("click InformationButton", "click MarketingButton", "slide CustomersSlider 2", "slide RatingSlider 2");
+        Assert.Equal(("2", "€ 8.000"), (game.Text("CustomersLabel"), game.Text("CostsLabel")));
+        Assert.Equal(2, game.Screen().Split('\n').Count(l => l.EndsWith("bg=UI_Star")));
+
+        game.Run("click CloseButton", "wait 28.7");
+        Assert.Equal("€ 41.700", game.Text("moneyText"));
+        Assert.Equal(3, arrived);
+        game.Run("wait 10");
+        Assert.Equal(5, arrived);
     }
 }
