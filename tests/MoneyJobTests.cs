@@ -122,4 +122,63 @@ public class MoneyJobTests
         game.Run("wait 10");
         Assert.Equal(5, arrived);
     }
+
+    [Fact]
+    public void OverviewShowsBalanceCashflowShopsChartRatingAndCustomersAndRestarts()
+    {
+        var game = new Game();
+        game.Run("wait 30", "click InformationButton");
+        Assert.Equal("Balance: " + game.Text("moneyText"), game.Text("BalanceLabel"));
+        Assert.Equal("Cashflow: " + Euro(Field<FloatVariable>("MoneyManager", "lastMonthsCashflow").Value), game.Text("CashflowLabel"));
+        Assert.Equal(("Shops: 2", "Customers: 1"), (game.Text("ShopsLabel"), game.Text("NumberOfCustomersLabel")));
+        Assert.Equal(("Empty shops: " + (4 / 6f).ToString("P"), "Category variety: 2 / 2"), (game.Text("EmptyShopsLabel"), game.Text("CategoryVarietyLabel")));
+        Assert.Equal("Average shop rating: " + 1f.ToString("F"), game.Text("AverageShopRatingLabel"));
+        var screen = game.Screen();
+        Assert.Contains("r80 0..60 fill RGBA(0.000, 0.000, 1.000, 1.000)", screen);
+        Assert.Contains("r80 60..120 fill RGBA(1.000, 0.000, 0.000, 1.000)", screen);
+        Assert.Contains("r80 120..360 fill RGBA(0.500, 0.500, 0.500, 1.000)", screen);
+        Assert.Equal(1, screen.Split('\n').Count(l => l.EndsWith("bg=UI_Star")));
+        Assert.StartsWith("Shopping List: ", game.Text("ShoppingListFullfilmentLabel"));
+
+        game.Run("click RestartButton", "wait 0.1");
+        Assert.Contains("MoneyGuyImage", game.Screen());
+        Assert.Equal("1", game.Text("dayText"));
+    }
+
+    [Fact]
+    public void MallRatingFollowsTheShopsAndShowsItsTrendWhenAContractIsLost()
+    {
+        var game = new Game();
+        var (rating, trend) = (Field<IntVariable>("RatingManager", "mallRating"), Field<IntVariable>("RatingManager", "mallRatingTrend"));
+        Assert.Equal((1, 0), (rating.Value, trend.Value));
+        Assert.Equal("1 / 3", game.Text("GoalStatus", 2));
+
+        game.Run("click SuperButton", "wait 3", "click SuperButton", "wait 3", "tap 3 0.5");
+        Assert.Equal((0, -1), (rating.Value, trend.Value));
+        Assert.Equal("0 / 3", game.Text("GoalStatus", 2));
+        Assert.Equal("Active shops: 1 / 6", game.Text("ActiveShopsLabel"));
+        Assert.DoesNotContain("bg=UI_Star\n", game.Screen());
+    }
+
+    [Fact]
+    public void GoalRowsShowStatusAndBarAndAllReachedShowTheSuccessScreen()
+    {
+        var game = new Game();
+        Assert.Equal(new[] { "€ 50.000 / € 100.000", "1 / 3", "Active loans: 0", "Burning buildings: 0" }, Enumerable.Range(1, 4).Select(i => game.Text("GoalStatus", i)));
+        Assert.EndsWith("width=50%", game.Line("GoalBar"));
+        Assert.EndsWith("width=33%", game.Line("GoalBar", 2));
+
+        Field<IntVariable>("RatingManager", "mallRating").Value = 3;
+        game.Run("wait 0.1");
+        Assert.DoesNotContain("#SuccessContainer", game.Screen());
+        Field<FloatVariable>("MoneyManager", "mallMoney").Value = 100000;
+        game.Run("wait 0.1");
+        Assert.Contains("#SuccessContainer", game.Screen());
+        Assert.Contains(".selected", game.Line("PauseButton"));
+        Assert.EndsWith("width=100%", game.Line("GoalBar"));
+
+        game.Run("click RestartButton", "wait 0.1");
+        Assert.Equal("€ 50.000 / € 100.000", game.Text("GoalStatus"));
+        Assert.DoesNotContain("#SuccessContainer", game.Screen());
+    }
 }
