@@ -14,6 +14,8 @@ public class MoneyJobTests
         return (T)component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component);
     }
 
+    private static VisualElement Q(string document, string name) => GameObject.Find(document).GetComponent<UIDocument>().rootVisualElement.Q<VisualElement>(name);
+
     internal static string Euro(float amount) => amount.ToString("C0", System.Globalization.CultureInfo.CreateSpecificCulture("de-AT"));
 
     [Fact]
@@ -68,7 +70,7 @@ public class MoneyJobTests
         Assert.Equal("1 M 1 Y", game.Text("MonthLabel", 2));
         var transactions = Field<TransactionData>("MoneyManager", "transactionData").GetTransactions();
         Assert.Equal(Euro(transactions.Where(t => t.Month == 1).Sum(t => t.Amount)), game.Text("SumLabel", 2));
-        var january = GameObject.Find("InfoPopup").GetComponent<UIDocument>().rootVisualElement.Q<ScrollView>("TransactionScrollView")[1];
+        var january = Q("InfoPopup", "TransactionScrollView")[1];
         var sums = january.Q<VisualElement>("TransactionList").Children().Cast<Label>().ToArray();
         Assert.Equal(("€ 2.700", Color.green), (sums[0].text, sums[0].style.color.value));
         Assert.Equal(("-€ 3.000", Color.red), (sums[5].text, sums[5].style.color.value));
@@ -130,6 +132,7 @@ public class MoneyJobTests
         game.Run("wait 30", "click InformationButton");
         Assert.Equal("Balance: " + game.Text("moneyText"), game.Text("BalanceLabel"));
         Assert.Equal("Cashflow: " + Euro(Field<FloatVariable>("MoneyManager", "lastMonthsCashflow").Value), game.Text("CashflowLabel"));
+        Assert.Equal(Color.red, Q("InfoPopup", "CashflowLabel").style.color.value);
         Assert.Equal(("Shops: 2", "Customers: 1"), (game.Text("ShopsLabel"), game.Text("NumberOfCustomersLabel")));
         Assert.Equal(("Empty shops: " + (4 / 6f).ToString("P"), "Category variety: 2 / 2"), (game.Text("EmptyShopsLabel"), game.Text("CategoryVarietyLabel")));
         Assert.Equal("Average shop rating: " + 1f.ToString("F"), game.Text("AverageShopRatingLabel"));
@@ -167,6 +170,7 @@ public class MoneyJobTests
         Assert.Equal(new[] { "€ 50.000 / € 100.000", "1 / 3", "Active loans: 0", "Burning buildings: 0" }, Enumerable.Range(1, 4).Select(i => game.Text("GoalStatus", i)));
         Assert.EndsWith("width=50%", game.Line("GoalBar"));
         Assert.EndsWith("width=33%", game.Line("GoalBar", 2));
+        Assert.Equal(Color.red, Q("Goals", "GoalBar").style.backgroundColor.value);
 
         Field<IntVariable>("RatingManager", "mallRating").Value = 3;
         game.Run("wait 0.1");
@@ -176,6 +180,7 @@ public class MoneyJobTests
         Assert.Contains("#SuccessContainer", game.Screen());
         Assert.Contains(".selected", game.Line("PauseButton"));
         Assert.EndsWith("width=100%", game.Line("GoalBar"));
+        Assert.Equal(Color.green, Q("Goals", "GoalBar").style.backgroundColor.value);
 
         game.Run("click RestartButton", "wait 0.1");
         Assert.Equal("€ 50.000 / € 100.000", game.Text("GoalStatus"));
