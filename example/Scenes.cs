@@ -336,7 +336,9 @@ public class Scenes
         Set(overview, ("overviewTemplate", Uxml("Templates/Overview")));
         var moneyScreen = Obj("Money", infoPopup).AddComponent<MoneyScreen>();
         Set(moneyScreen, ("moneyScreenTemplate", Uxml("Templates/MoneyScreen")));
-        Set(Obj("Transactions", infoPopup).AddComponent<DisplayTransactions>(), ("transactionMonthListTemplate", Uxml("Templates/TransactionMonth")));
+        var transactions = Obj("Transactions", infoPopup).AddComponent<DisplayTransactions>();
+        Set(transactions, ("transactionMonthListTemplate", Uxml("Templates/TransactionMonth")));
+        On(transactions.gameObject, "monthPassed", transactions.MoveListsByOneMonth);
         Set(Obj("Loans", infoPopup).AddComponent<DisplayLoans>(), ("loanInfoTemplate", Uxml("Templates/LoanInfo")), ("loanInfos", loans));
         Set(Obj("LotList", infoPopup).AddComponent<LotListInfoScreen>(), ("lotInfoContainer", Uxml("Templates/LotList")), ("lotInfoTemplate", Uxml("Templates/LotInfo")));
         Set(Obj("Marketing", infoPopup).AddComponent<MarketingScreen>(), ("marketingScreen", Uxml("Templates/Marketing")));
