@@ -20,8 +20,6 @@ namespace UnityEngine.UIElements
         }
 
         /// <summary>Sets the value of the index-th displayed SliderInt named name (clamped to its range, ChangeEvent if it changes).</summary>
-        internal static string Slide(string name, int value) => Slide(name, 1, value);
-
         internal static string Slide(string name, int index, int value)
         {
             var refusal = Find(name, index, out var element);
