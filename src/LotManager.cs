@@ -184,7 +184,7 @@ public class LotManager : MonoBehaviour
         {
             string category = order.SelectedFilters[Random.Range(0, order.SelectedFilters.Count)];
 
-            if (order.Realtor.BenefitType == RealtorBenefit.CategoryFilters && filterCategoryIndex.Count < availableShops.CountAvailableCategories())
+            if (order.Realtor.BenefitType == RealtorBenefit.CategoryFilters && filterCategoryIndex.Count < order.SelectedFilters.Count)
             {
                 while (filterCategoryIndex.Contains(category))
                 {
