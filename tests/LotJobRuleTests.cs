@@ -24,7 +24,7 @@ public class LotJobRuleTests
         for (int round = 0; round < 20; round++)
         {
             lot.SetRealtorWorking(new RealtorContract(realtor, filters.ToList()));
-            for (int day = 0; day < 7; day++) lot.DayPassed();
+            Assert.True(System.Threading.Tasks.Task.Run(() => { for (int day = 0; day < 7; day++) lot.DayPassed(); }).Wait(5000), "offer generation hangs");
             var offers = lot.GetOffers();
 
             Assert.Equal(LotState.Offers, lot.GetLotState());
@@ -116,6 +116,21 @@ public class LotJobRuleTests
         Assert.Equal((state, monthsLeft), (lot.GetLotState(), contract.ContractLength));
         Assert.Equal(state == LotState.Contract, contract.ShopData != null);
         Assert.Equal(monthsLeft <= 3, contract.CanBeRenewed);
+        Assert.Equal(notice, game.Text("NotificationText"));
+    }
+
+    [Theory]
+    [InlineData(73, LotState.Empty, "This lot needs to be renovated!")]
+    [InlineData(78, LotState.Unavailable, null)]
+    [InlineData(94, LotState.Empty, "This lot will burn any minute!")]
+    [InlineData(97, LotState.Disaster, "A fire broke out in a lot!")]
+    public void MonthlyWearRaisesItsNoticesMakesEmptyLotsUnavailableAndAtHundredAFire(int wear, LotState state, string notice)
+    {
+        var game = new Game();
+        var lot = Lots.At(2);
+        lot.GetLotInformation().MaintenanceLevel = wear;
+        lot.IncreaseMaintenanceLevel();
+        Assert.Equal((wear + 3, state), (lot.GetLotInformation().MaintenanceLevel, lot.GetLotState()));
         Assert.Equal(notice, game.Text("NotificationText"));
     }
 
