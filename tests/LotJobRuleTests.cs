@@ -6,9 +6,9 @@ using Xunit;
 /// <summary>The rules the lot jobs rest on, in the real scene: offers, realtor choice, renovation costs, contract expiry, building checks, compensation.</summary>
 public class LotJobRuleTests
 {
-    private static List<RealtorData> Realtors => Lots.Field<List<RealtorData>>(Game.Find<RealtorScreen>("RealtorPopup"), "realtors");
+    private static List<RealtorData> Realtors => LotScene.Field<List<RealtorData>>(Game.Find<RealtorScreen>("RealtorPopup"), "realtors");
 
-    private static FloatVariable MallMoney => Lots.Field<FloatVariable>(Game.Find<TileClicker>("Main Camera"), "mallMoney");
+    private static FloatVariable MallMoney => LotScene.Field<FloatVariable>(Game.Find<TileClicker>("Main Camera"), "mallMoney");
 
     [Theory]
     [InlineData(0, 1, new[] { "Clothes", "Shoes" })]
@@ -19,8 +19,8 @@ public class LotJobRuleTests
     {
         new Game();
         var realtor = Realtors[realtorIndex];
-        var lot = Lots.At(2);
-        Lots.Field<IntVariable>(lot, "mallRating").Value = rating;
+        var lot = LotScene.At(2);
+        LotScene.Field<IntVariable>(lot, "mallRating").Value = rating;
         for (int round = 0; round < 20; round++)
         {
             lot.SetRealtorWorking(new RealtorContract(realtor, filters.ToList()));
@@ -53,7 +53,7 @@ public class LotJobRuleTests
     public void RealtorsTooSmallForTheLotOrTooDearAreDisabled()
     {
         var game = new Game();
-        Lots.Field<IntEvent>(Game.Find<DisplayEmptyInformation>("InfoPanel"), "showRealtorScreen").Raise(5);
+        LotScene.Field<IntEvent>(Game.Find<DisplayEmptyInformation>("InfoPanel"), "showRealtorScreen").Raise(5);
         Assert.Equal("Sorry, this shop space\\n is too big for me!", game.Text("RealtorSlogan"));
         Assert.Equal("The right kind of shop.", game.Text("RealtorSlogan", 2));
         Assert.Contains("SelectButton is disabled", game.Run("click SelectButton 1"));
@@ -71,7 +71,7 @@ public class LotJobRuleTests
     public void RenovationCostGrowsWithWearAndSizeAndTheBaseCostIsTheShareAbove6000PerCell(int x, int wear, int cells)
     {
         new Game();
-        var lot = Lots.At(x);
+        var lot = LotScene.At(x);
         var info = lot.GetLotInformation();
         if (info.MaintenanceLevel != wear)
         {
@@ -92,7 +92,7 @@ public class LotJobRuleTests
         var game = new Game();
         game.Run("tap 2.5 2.5");
         MallMoney.Value = money;
-        Lots.At(2).GetLotInformation().MaintenanceLevel = wear;
+        LotScene.At(2).GetLotInformation().MaintenanceLevel = wear;
         Assert.Equal(disabled, game.Line("RenovateButton").Contains("(disabled)"));
     }
 
@@ -106,7 +106,7 @@ public class LotJobRuleTests
     public void MonthEndCountsDownThenRenewsOrEndsTheContract(bool autoRenew, int months, int wear, LotState state, int monthsLeft, string notice)
     {
         var game = new Game();
-        var lot = Lots.At(0);
+        var lot = LotScene.At(0);
         var contract = lot.GetContractData();
         lot.GetLotInformation().MaintenanceLevel = wear;
         contract.AutoRenew = autoRenew;
@@ -127,7 +127,7 @@ public class LotJobRuleTests
     public void MonthlyWearRaisesItsNoticesMakesEmptyLotsUnavailableAndAtHundredAFire(int wear, LotState state, string notice)
     {
         var game = new Game();
-        var lot = Lots.At(2);
+        var lot = LotScene.At(2);
         lot.GetLotInformation().MaintenanceLevel = wear;
         lot.IncreaseMaintenanceLevel();
         Assert.Equal((wear + 3, state), (lot.GetLotInformation().MaintenanceLevel, lot.GetLotState()));
@@ -138,7 +138,7 @@ public class LotJobRuleTests
     public void OnlyRunningContractsCountDown()
     {
         new Game();
-        var lot = Lots.At(0);
+        var lot = LotScene.At(0);
         lot.AcceptedContract();
         lot.ReduceContractLength();
         Assert.Equal(4, lot.GetContractData().ContractLength);
@@ -167,18 +167,18 @@ public class LotJobRuleTests
     {
         var game = new Game();
         ContractData told = null;
-        Lots.Field<ContractDataEvent>(Game.Find<DisplayContractInformation>("InfoPanel"), "contractExpiredEvent").RegisterListener(c => told = c);
+        LotScene.Field<ContractDataEvent>(Game.Find<DisplayContractInformation>("InfoPanel"), "contractExpiredEvent").RegisterListener(c => told = c);
         game.Run("tap 5.5 2.5", "click TerminateContractButton");
         Assert.EndsWith("compensation of € 10.800", game.Text("DescriptionLabel"));
         game.Run("click NoButton");
-        Assert.Equal((LotState.Contract, 50000f), (Lots.State(5), Lots.Money));
+        Assert.Equal((LotState.Contract, 50000f), (LotScene.State(5), LotScene.Money));
 
         MallMoney.Value = 10800;
         Assert.Contains("(disabled)", game.Line("TerminateContractButton"));
         MallMoney.Value = 10801;
         game.Run("click TerminateContractButton", "click YesButton");
-        Assert.Equal(1f, Lots.Money);
-        Assert.Same(Lots.At(5).GetContractData(), told);
-        Assert.Equal(LotState.Unavailable, Lots.State(5));
+        Assert.Equal(1f, LotScene.Money);
+        Assert.Same(LotScene.At(5).GetContractData(), told);
+        Assert.Equal(LotState.Unavailable, LotScene.State(5));
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine.Tilemaps;
 using Xunit;
 
 /// <summary>The lots of the running scene by their cell on row y = 2 (A at 0 and 1, B 2, C 3, D 4, E 5, F 6), and what the scripts hold.</summary>
-public static class Lots
+public static class LotScene
 {
     public static T Field<T>(object target, string name) =>
         (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
@@ -98,23 +98,23 @@ public class LotJobTests
         game.Run("tap 0.5 2.5", "click AutoRenewContractButton");
         Assert.Contains("(disabled)", game.Line("RenewContractButton"));
         Assert.Contains(".selected", game.Line("AutoRenewContractButton"));
-        Assert.True(Lots.At(0).GetContractData().AutoRenew);
+        Assert.True(LotScene.At(0).GetContractData().AutoRenew);
 
         game.Run("click AutoRenewContractButton", "wait 28.6", "click RenewContractButton");
-        Assert.False(Lots.At(0).GetContractData().AutoRenew);
+        Assert.False(LotScene.At(0).GetContractData().AutoRenew);
         Assert.Equal("Do you want to renew\\nthis contract for 12 months?", game.Text("DescriptionLabel"));
         game.Run("click YesButton");
         Assert.Equal("15m left", game.Text("Length"));
         Assert.Contains("(disabled)", game.Line("RenewContractButton"));
 
-        float money = Lots.Money;
+        float money = LotScene.Money;
         game.Run("click TerminateContractButton");
         Assert.EndsWith("compensation of € 16.875", game.Text("DescriptionLabel"));
         game.Run("click YesButton");
-        Assert.Equal(money - 16875, Lots.Money);
-        Assert.Equal(-16875, Lots.Transactions.Last().Amount);
+        Assert.Equal(money - 16875, LotScene.Money);
+        Assert.Equal(-16875, LotScene.Transactions.Last().Amount);
         Assert.Contains("#EmptyInfoContainer", game.Screen());
-        Assert.Equal(LotState.Empty, Lots.State(0));
+        Assert.Equal(LotState.Empty, LotScene.State(0));
     }
 
     [Fact]
@@ -135,9 +135,9 @@ public class LotJobTests
         game.Run("click BackButton", "click SelectButton 2", "click ToggleLabel 1", "click ToggleLabel 2");
         Assert.Contains("(disabled)", game.Line("HireButton"));
         game.Run("click ToggleLabel 2", "click HireButton");
-        Assert.Equal(47500, Lots.Money);
-        Assert.Equal(LotState.Realtor, Lots.State(2));
-        Assert.Equal(new[] { "Shoes" }, Lots.At(2).GetRealtorOrder().SelectedFilters);
+        Assert.Equal(47500, LotScene.Money);
+        Assert.Equal(LotState.Realtor, LotScene.State(2));
+        Assert.Equal(new[] { "Shoes" }, LotScene.At(2).GetRealtorOrder().SelectedFilters);
         Assert.Contains("#NoOffersContainer", game.Screen());
     }
 
@@ -147,7 +147,7 @@ public class LotJobTests
         var game = new Game();
         foreach (var x in new[] { "2.5", "3.5" }) game.Run($"tap {x} 2.5", "click OrderRealtorButton", "click SelectButton 2", "click HireButton");
         game.Run("wait 6.5");
-        Assert.Equal(LotState.Realtor, Lots.State(2));
+        Assert.Equal(LotState.Realtor, LotScene.State(2));
         game.Run("wait 1.2");
         Assert.Equal("The realtor found new offers!", game.Text("NotificationText"));
 
@@ -155,15 +155,15 @@ public class LotJobTests
         Assert.Equal(3, game.Screen().Count("Offer"));
         Assert.Equal("Search again (€ 2.500)", game.Text("RenewOffersButton"));
         game.Run("click DismissButton");
-        Assert.Equal(LotState.Empty, Lots.State(3));
+        Assert.Equal(LotState.Empty, LotScene.State(3));
 
         game.Run("tap 2.5 2.5", "click SeeOffersButton", "click RenewOffersButton");
-        Assert.Equal(50000 - 3 * 2500, Lots.Money);
-        Assert.Equal(LotState.Realtor, Lots.State(2));
+        Assert.Equal(50000 - 3 * 2500, LotScene.Money);
+        Assert.Equal(LotState.Realtor, LotScene.State(2));
         game.Run("wait 7.2", "tap 2.5 2.5", "click SeeOffersButton");
         var shop = game.Text("NameLabel");
         game.Run("click SignButton");
-        Assert.Equal(LotState.MovingIn, Lots.State(2));
+        Assert.Equal(LotState.MovingIn, LotScene.State(2));
         Assert.Equal((shop, "Moving in"), (game.Text("Name"), game.Text("Length")));
     }
 
@@ -173,20 +173,20 @@ public class LotJobTests
         var game = new Game();
         game.Run("tap 2.5 2.5", "click OrderRealtorButton", "click SelectButton 1", "click HireButton", "wait 7.2",
                  "click SeeOffersButton", "click SignButton 1", "tap 3 0.5", "wait 27");
-        var contract = Lots.At(2).GetContractData();
+        var contract = LotScene.At(2).GetContractData();
         int months = contract.ContractLength;
-        Assert.Equal(LotState.MovingIn, Lots.State(2));
+        Assert.Equal(LotState.MovingIn, LotScene.State(2));
         game.Run("wait 2.2");
-        Assert.Equal(LotState.Contract, Lots.State(2));
+        Assert.Equal(LotState.Contract, LotScene.State(2));
 
         game.Run("wait 56");
         Assert.Equal(months - 2, contract.ContractLength);
         Assert.Contains("The contract will end soon!", game.Screen());
-        Assert.Equal(1, Lots.At(0).GetContractData().ContractLength);
+        Assert.Equal(1, LotScene.At(0).GetContractData().ContractLength);
 
         game.Run("wait 29");
-        Assert.Equal(LotState.Empty, Lots.State(0));
-        Assert.Null(Lots.At(0).GetContractData().ShopData);
+        Assert.Equal(LotState.Empty, LotScene.State(0));
+        Assert.Null(LotScene.At(0).GetContractData().ShopData);
         Assert.Contains("This lot is empty!", game.Screen());
     }
 
@@ -200,17 +200,17 @@ public class LotJobTests
         Assert.Equal("Renovate\\n(€ 14.313)", game.Text("RenovateButton"));
 
         game.Run("click RenovateButton", "tap 4.5 2.5");
-        Assert.InRange(Lots.Money, 35686, 35688);
-        Assert.Equal(TransactionType.Renovation, Lots.Transactions.Last().Type);
+        Assert.InRange(LotScene.Money, 35686, 35688);
+        Assert.Equal(TransactionType.Renovation, LotScene.Transactions.Last().Type);
         Assert.Contains("#RenovationContainer", game.Screen());
         Assert.Equal("Renovation in progress...", game.Text("RenovateButton"));
         game.Run("wait 5.5");
-        Assert.InRange(Lots.At(4).GetLotInformation().MaintenanceLevel, 91 - 4 * 5, 91 - 5);
+        Assert.InRange(LotScene.At(4).GetLotInformation().MaintenanceLevel, 91 - 4 * 5, 91 - 5);
 
         game.Run("tap 3 0.5");
-        game.WaitUntil(() => Lots.State(4) != LotState.Renovating);
-        Assert.Equal(LotState.Empty, Lots.State(4));
-        Assert.Equal(0, Lots.At(4).GetLotInformation().MaintenanceLevel);
+        game.WaitUntil(() => LotScene.State(4) != LotState.Renovating);
+        Assert.Equal(LotState.Empty, LotScene.State(4));
+        Assert.Equal(0, LotScene.At(4).GetLotInformation().MaintenanceLevel);
         Assert.Contains("Renovation completed", game.Screen());
     }
 
@@ -219,24 +219,24 @@ public class LotJobTests
     {
         var game = new Game();
         game.Run("wait 57");
-        Assert.Equal(LotState.Contract, Lots.State(5));
+        Assert.Equal(LotState.Contract, LotScene.State(5));
         game.Run("wait 1.2");
-        Assert.Equal(LotState.Disaster, Lots.State(5));
-        Assert.Null(Lots.At(5).GetContractData().ShopData);
+        Assert.Equal(LotState.Disaster, LotScene.State(5));
+        Assert.Null(LotScene.At(5).GetContractData().ShopData);
         Assert.Contains("A fire broke out in a lot!", game.Screen());
 
         game.Run("tap 5.5 2.5");
         Assert.Equal("Fire department\\n(€ 25.000)", game.Text("FixDisaster"));
-        float money = Lots.Money;
+        float money = LotScene.Money;
         game.Run("click FixDisaster");
-        Assert.Equal(money - 25000, Lots.Money);
-        Assert.Equal(LotState.Destroyed, Lots.State(5));
+        Assert.Equal(money - 25000, LotScene.Money);
+        Assert.Equal(LotState.Destroyed, LotScene.State(5));
         Assert.Contains("#LotDestroyedContainer", game.Screen());
         Assert.DoesNotContain("A fire broke out", game.Screen());
 
         game.Run("click RenovateButton");
-        game.WaitUntil(() => Lots.State(5) != LotState.Renovating);
-        Assert.Equal(LotState.Empty, Lots.State(5));
+        game.WaitUntil(() => LotScene.State(5) != LotState.Renovating);
+        Assert.Equal(LotState.Empty, LotScene.State(5));
     }
 
     [Fact]
@@ -244,13 +244,13 @@ public class LotJobTests
     {
         var game = new Game();
         Assert.Equal(new[] { "Wear1", "Wear1", "Wear0", "Wear0", "Wear4", "Wear4", "Destroyed" },
-            new[] { 0, 1, 2, 3, 4, 5, 6 }.Select(x => Lots.Tile(Lots.Overlay(x), x)));
-        var phone = Lots.At(2).GetComponentInChildren<SpriteRenderer>();
-        Assert.True(phone.enabled && phone.sprite.name == "Phone" && Lots.At(2).GetComponentInChildren<Animator>().GetBool("PhoneIsBuzzing"));
+            new[] { 0, 1, 2, 3, 4, 5, 6 }.Select(x => LotScene.Tile(LotScene.Overlay(x), x)));
+        var phone = LotScene.At(2).GetComponentInChildren<SpriteRenderer>();
+        Assert.True(phone.enabled && phone.sprite.name == "Phone" && LotScene.At(2).GetComponentInChildren<Animator>().GetBool("PhoneIsBuzzing"));
 
         game.Run("tap 4.5 2.5", "click RenovateButton");
-        Assert.Equal("Renovation", Lots.Tile(Lots.Overlay(4), 4));
-        Assert.True(Lots.Field<ParticleSystem>(Lots.At(4).GetComponentInChildren<OverlayManager>(), "dustParticles").isPlaying);
+        Assert.Equal("Renovation", LotScene.Tile(LotScene.Overlay(4), 4));
+        Assert.True(LotScene.Field<ParticleSystem>(LotScene.At(4).GetComponentInChildren<OverlayManager>(), "dustParticles").isPlaying);
 
         game.Run("tap 2.5 2.5", "click OrderRealtorButton", "click SelectButton 1", "click HireButton", "wait 0.1");
         var seen = new HashSet<string>();
@@ -259,11 +259,11 @@ public class LotJobTests
         game.Run("wait 7");
         Assert.Equal("Offers", phone.sprite.name);
         game.Run("click SeeOffersButton", "click SignButton");
-        Assert.Equal("MovingIn", Lots.Tile(Lots.Overlay(2), 2));
+        Assert.Equal("MovingIn", LotScene.Tile(LotScene.Overlay(2), 2));
 
         game.Run("wait 51");
-        Assert.Equal("Wear5", Lots.Tile(Lots.Overlay(5), 5));
-        Assert.True(Lots.Field<ParticleSystem>(Lots.At(5).GetComponentInChildren<OverlayManager>(), "fireParticles").isPlaying);
+        Assert.Equal("Wear5", LotScene.Tile(LotScene.Overlay(5), 5));
+        Assert.True(LotScene.Field<ParticleSystem>(LotScene.At(5).GetComponentInChildren<OverlayManager>(), "fireParticles").isPlaying);
     }
 
     [Fact]
@@ -283,7 +283,7 @@ public class LotJobTests
         game.Run("wait 2.2");
         Assert.DoesNotContain("Renovation completed", game.Screen());
 
-        game.WaitUntil(() => Lots.State(5) == LotState.Disaster);
+        game.WaitUntil(() => LotScene.State(5) == LotState.Disaster);
         Assert.Equal("A fire broke out in a lot!", game.Text("NotificationText"));
         Assert.Equal(1, game.Screen().Count("NotificationText"));
     }
@@ -297,8 +297,8 @@ public class LotJobTests
         game.Run("tap 3.5 2.5", "tap 4.5 2.5");
         Assert.Equal("¤12,313", game.Text("PriceLabel"));
         game.Run("click ConfirmButton", "wait 0.1");
-        Assert.InRange(Lots.Money, 37686, 37688);
-        Assert.Same(Lots.At(2), Lots.At(4));
+        Assert.InRange(LotScene.Money, 37686, 37688);
+        Assert.Same(LotScene.At(2), LotScene.At(4));
         Assert.Equal(4, GameObject.Find("Shops").transform.childCount);
 
         game.Run("tap 2.5 2.5", "click EditButton", "click ReleaseButton", "tap 3.5 2.5");
@@ -309,8 +309,8 @@ public class LotJobTests
         game.Run("click DoorButton", "tap 3.5 2.5");
         Assert.Null(game.Text("NoConfirmLabel"));
         game.Run("click ConfirmButton");
-        Assert.Null(Lots.At(2));
-        Assert.Equal(new Vector3Int(3, 2, 0), Lots.At(3).GetLotInformation().EntranceTilePosition);
+        Assert.Null(LotScene.At(2));
+        Assert.Equal(new Vector3Int(3, 2, 0), LotScene.At(3).GetLotInformation().EntranceTilePosition);
         game.Run("tap 2.5 2.5");
         Assert.Contains("#CreateButton", game.Screen());
     }
@@ -320,12 +320,12 @@ public class LotJobTests
     {
         var game = new Game();
         game.Run("tap 3.5 2.5", "click EditButton", "click ReleaseButton", "tap 3.5 2.5", "click ConfirmButton");
-        Assert.Null(Lots.At(3));
+        Assert.Null(LotScene.At(3));
         Assert.Equal("Create new lot\\n¤2,000", game.Text("CreateButton"));
 
         game.Run("click CreateButton", "tap 3 0.5", "tap 3.5 2.5");
-        Assert.Equal(50000 - 1000 - 2000, Lots.Money);
-        Assert.Equal(LotState.Empty, Lots.State(3));
+        Assert.Equal(50000 - 1000 - 2000, LotScene.Money);
+        Assert.Equal(LotState.Empty, LotScene.State(3));
         Assert.Contains("#EmptyInfoContainer", game.Screen());
         Assert.Equal("(3, 2) selectedLotTile\n", game.Tiles("SelectionHighlight"));
         Assert.Empty(game.Exceptions);
