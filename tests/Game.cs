@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -50,4 +51,8 @@ public sealed class Game
     public Exception[] Exceptions => Player.Exceptions.Skip(exceptionsBefore).ToArray();
 
     public static T Find<T>(string objectName) where T : Component => GameObject.Find(objectName).GetComponentInChildren<T>();
+
+    /// <summary>A field a script of the scene holds, serialized or not.</summary>
+    public static T Field<T>(object owner, string name) =>
+        (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 }

@@ -6,9 +6,9 @@ using Xunit;
 /// <summary>The rules the lot jobs rest on, in the real scene: offers, realtor choice, renovation costs, contract expiry, building checks, compensation.</summary>
 public class LotJobRuleTests
 {
-    private static List<RealtorData> Realtors => LotScene.Field<List<RealtorData>>(Game.Find<RealtorScreen>("RealtorPopup"), "realtors");
+    private static List<RealtorData> Realtors => Game.Field<List<RealtorData>>(Game.Find<RealtorScreen>("RealtorPopup"), "realtors");
 
-    private static FloatVariable MallMoney => LotScene.Field<FloatVariable>(Game.Find<TileClicker>("Main Camera"), "mallMoney");
+    private static FloatVariable MallMoney => Game.Field<FloatVariable>(Game.Find<TileClicker>("Main Camera"), "mallMoney");
 
     [Theory]
     [InlineData(0, 1, new[] { "Clothes", "Shoes" })]
@@ -20,7 +20,7 @@ public class LotJobRuleTests
         new Game();
         var realtor = Realtors[realtorIndex];
         var lot = LotScene.At(2);
-        LotScene.Field<IntVariable>(lot, "mallRating").Value = rating;
+        Game.Field<IntVariable>(lot, "mallRating").Value = rating;
         for (int round = 0; round < 20; round++)
         {
             lot.SetRealtorWorking(new RealtorContract(realtor, filters.ToList()));
@@ -53,7 +53,7 @@ public class LotJobRuleTests
     public void RealtorsTooSmallForTheLotOrTooDearAreDisabled()
     {
         var game = new Game();
-        LotScene.Field<IntEvent>(Game.Find<DisplayEmptyInformation>("InfoPanel"), "showRealtorScreen").Raise(5);
+        Game.Field<IntEvent>(Game.Find<DisplayEmptyInformation>("InfoPanel"), "showRealtorScreen").Raise(5);
         Assert.Equal("Sorry, this shop space\\n is too big for me!", game.Text("RealtorSlogan"));
         Assert.Equal("The right kind of shop.", game.Text("RealtorSlogan", 2));
         Assert.Contains("SelectButton is disabled", game.Run("click SelectButton 1"));
@@ -167,7 +167,7 @@ public class LotJobRuleTests
     {
         var game = new Game();
         ContractData told = null;
-        LotScene.Field<ContractDataEvent>(Game.Find<DisplayContractInformation>("InfoPanel"), "contractExpiredEvent").RegisterListener(c => told = c);
+        Game.Field<ContractDataEvent>(Game.Find<DisplayContractInformation>("InfoPanel"), "contractExpiredEvent").RegisterListener(c => told = c);
         game.Run("tap 5.5 2.5", "click TerminateContractButton");
         Assert.EndsWith("compensation of € 10.800", game.Text("DescriptionLabel"));
         game.Run("click NoButton");

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
@@ -8,21 +7,18 @@ using Xunit;
 /// <summary>The lots of the running scene by their cell on row y = 2 (A at 0 and 1, B 2, C 3, D 4, E 5, F 6), and what the scripts hold.</summary>
 public static class LotScene
 {
-    public static T Field<T>(object target, string name) =>
-        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-
     private static TileClicker Clicker => Game.Find<TileClicker>("Main Camera");
 
     public static LotManager At(int x) =>
-        Field<Dictionary<Vector3Int, BuildingHandler>>(Clicker, "lots")[new Vector3Int(x, 2, 0)]?.GetComponent<LotManager>();
+        Game.Field<Dictionary<Vector3Int, BuildingHandler>>(Clicker, "lots")[new Vector3Int(x, 2, 0)]?.GetComponent<LotManager>();
 
     public static LotState State(int x) => At(x).GetLotState();
 
-    public static float Money => Field<FloatVariable>(Clicker, "mallMoney").Value;
+    public static float Money => Game.Field<FloatVariable>(Clicker, "mallMoney").Value;
 
-    public static List<TransactionDetails> Transactions => Field<TransactionData>(Clicker, "transactionData").GetTransactions();
+    public static List<TransactionDetails> Transactions => Game.Field<TransactionData>(Clicker, "transactionData").GetTransactions();
 
-    public static Tilemap Overlay(int x) => Field<Tilemap>(At(x).GetComponentInChildren<OverlayManager>(), "overlayTilemap");
+    public static Tilemap Overlay(int x) => Game.Field<Tilemap>(At(x).GetComponentInChildren<OverlayManager>(), "overlayTilemap");
 
     public static string Tile(Tilemap map, int x, int y = 2) => map.GetTile(new Vector3Int(x, y, 0))?.name;
 
@@ -250,7 +246,7 @@ public class LotJobTests
 
         game.Run("tap 4.5 2.5", "click RenovateButton");
         Assert.Equal("Renovation", LotScene.Tile(LotScene.Overlay(4), 4));
-        Assert.True(LotScene.Field<ParticleSystem>(LotScene.At(4).GetComponentInChildren<OverlayManager>(), "dustParticles").isPlaying);
+        Assert.True(Game.Field<ParticleSystem>(LotScene.At(4).GetComponentInChildren<OverlayManager>(), "dustParticles").isPlaying);
 
         game.Run("tap 2.5 2.5", "click OrderRealtorButton", "click SelectButton 1", "click HireButton", "wait 0.1");
         var seen = new HashSet<string>();
@@ -263,7 +259,7 @@ public class LotJobTests
 
         game.Run("wait 51");
         Assert.Equal("Wear5", LotScene.Tile(LotScene.Overlay(5), 5));
-        Assert.True(LotScene.Field<ParticleSystem>(LotScene.At(5).GetComponentInChildren<OverlayManager>(), "fireParticles").isPlaying);
+        Assert.True(Game.Field<ParticleSystem>(LotScene.At(5).GetComponentInChildren<OverlayManager>(), "fireParticles").isPlaying);
     }
 
     [Fact]

@@ -8,11 +8,8 @@ using Xunit;
 /// <summary>The money jobs: month end, warnings and bankruptcy, finances, loans, marketing, overview, rating, goals.</summary>
 public class MoneyJobTests
 {
-    internal static T Field<T>(string objectName, string field) where T : class
-    {
-        var component = GameObject.Find(objectName).GetComponents<MonoBehaviour>().First(c => c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) != null);
-        return (T)component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component);
-    }
+    internal static T Field<T>(string objectName, string field) where T : class =>
+        Game.Field<T>(GameObject.Find(objectName).GetComponents<MonoBehaviour>().First(c => c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) != null), field);
 
     private static VisualElement Q(string document, string name) => GameObject.Find(document).GetComponent<UIDocument>().rootVisualElement.Q<VisualElement>(name);
 

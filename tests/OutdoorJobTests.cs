@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using NavMeshPlus.Components;
 using UnityEngine;
 using Xunit;
@@ -8,9 +7,6 @@ using Xunit;
 /// <summary>The jobs outdoors and of the people: building outside, customers and cars, customer information, re-planning, the shopper, the walker.</summary>
 public class OutdoorJobTests
 {
-    public static T Field<T>(object owner, string name) =>
-        (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-
     /// <summary>The positions the `objects` command shows for the active objects with this name.</summary>
     public static string[] Where(Game game, string name) =>
         game.Run("objects").Split('\n').Where(l => l.StartsWith(name + " ")).Select(l => l.Substring(name.Length + 1).Trim()).ToArray();
@@ -70,7 +66,7 @@ public class OutdoorJobTests
         game.Run("tap -2.5 -2.5");
         Assert.Equal("€ 50.000", game.Text("moneyText"));
         Assert.Equal("", game.Run("tiles Street"));
-        Assert.Equal(2, Field<GameObjectList>(Game.Find<CustomerSpawner>("CustomerSpawner"), "parkingLots").Value.Count);
+        Assert.Equal(2, Game.Field<GameObjectList>(Game.Find<CustomerSpawner>("CustomerSpawner"), "parkingLots").Value.Count);
         Assert.Empty(game.Exceptions);
     }
 
@@ -87,7 +83,7 @@ public class OutdoorJobTests
         game.Run("wait 20");
         Assert.Empty(Where(game, "Car(Clone)"));
         Assert.Empty(Where(game, "Customer(Clone)"));
-        var transactions = Field<TransactionData>(Game.Find<BuildCreator>("Build"), "transactionList").GetTransactions();
+        var transactions = Game.Field<TransactionData>(Game.Find<BuildCreator>("Build"), "transactionList").GetTransactions();
         Assert.Contains(transactions, t => t.Type == TransactionType.Commission && t.Amount > 0);
         game.Run("click InformationButton");
         Assert.Equal("Customers: 0", game.Text("NumberOfCustomersLabel"));

@@ -14,7 +14,7 @@ public class OutdoorRuleTests
     public void AStreetLineFollowsTheLongerAxisFromItsStartAndIsLaidOnlyWhenPaidInFull()
     {
         var game = new Game();
-        var money = Field<FloatVariable>(Game.Find<BuildCreator>("Build"), "mallMoney");
+        var money = Game.Field<FloatVariable>(Game.Find<BuildCreator>("Build"), "mallMoney");
         game.Run("click BuildButton", "click StreetBtn", "drag -6.5 -4.5 -3.5 -5.5");
         Assert.Equal("(-7, -5) Street\n(-6, -5) Street\n(-5, -5) Street\n(-4, -5) Street\n", game.Run("tiles Street"));
         game.Run("drag -8.5 -0.5 -7.5 -3.5");
@@ -61,8 +61,8 @@ public class OutdoorRuleTests
         for (int i = 0; i < 3; i++) create.Invoke(spawner, null);
         game.Run("wait 0.1");
         var manager = Game.Find<ParkingLotManager>("ParkingLotManager");
-        var parked = Field<Dictionary<Car, GameObject>>(manager, "parkedCars");
-        var waiting = Field<Queue<Car>>(manager, "waitingCars").ToArray();
+        var parked = Game.Field<Dictionary<Car, GameObject>>(manager, "parkedCars");
+        var waiting = Game.Field<Queue<Car>>(manager, "waitingCars").ToArray();
         Assert.Equal(new[] { -5f, -4f }, parked.Values.Select(lot => lot.transform.position.x));
         Assert.Equal(2, waiting.Length);
         Assert.All(waiting, car => Assert.False(car.GetComponent<NavMeshAgent>().hasPath));
@@ -82,7 +82,7 @@ public class OutdoorRuleTests
         {
             var game = new Game(seed: seed);
             game.Run("wait 4.5");
-            var customers = Field<CustomerDataList>(Game.Find<CustomerSpawner>("CustomerSpawner"), "customers");
+            var customers = Game.Field<CustomerDataList>(Game.Find<CustomerSpawner>("CustomerSpawner"), "customers");
             var list = customers.GetEntries()[0].ShoppingList;
             Assert.InRange(list.Count, 2, 4);
             Assert.Equal(list.Count, list.Select(e => e.ProductData).Distinct().Count());
@@ -96,7 +96,7 @@ public class OutdoorRuleTests
         var game = new Game();
         game.Run("wait 4.5");
         var customer = GameObject.Find("Customer(Clone)").GetComponent<CustomerController>();
-        var list = Field<CustomerDataList>(Game.Find<CustomerSpawner>("CustomerSpawner"), "customers").GetEntries()[0].ShoppingList;
+        var list = Game.Field<CustomerDataList>(Game.Find<CustomerSpawner>("CustomerSpawner"), "customers").GetEntries()[0].ShoppingList;
         var ratio = typeof(CustomerController).GetMethod("VisitedShoppingListRatio", BindingFlags.Instance | BindingFlags.NonPublic);
         list.Clear();
         list.Add(new ShoppingListEntry(null, ShoppingPriority.MustHave) { Visited = true });
