@@ -23,8 +23,6 @@ namespace UnityEngine.AI
 
         public bool hasPath => enabled && hasDestination;
 
-        public float remainingDistance => hasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
-
         public bool SetDestination(Vector3 target)
         {
             if (!isActiveAndEnabled) return false;

@@ -8,19 +8,11 @@ using UnityEngine.UIElements;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus { None, Succeeded, Failed }
-
     public struct AsyncOperationHandle<TObject>
     {
         private readonly TObject result;
 
         internal AsyncOperationHandle(TObject result) { this.result = result; }
-
-        public TObject Result => result;
-
-        public bool IsDone => true;
-
-        public AsyncOperationStatus Status => AsyncOperationStatus.Succeeded;
 
         public TObject WaitForCompletion() => result;
     }

@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public bool activeSelf => m_ActiveSelf;
-
         public bool activeInHierarchy =>
             !destroyed && m_ActiveSelf && (transform.parent == null ? !isPrefab : transform.parent.gameObject.activeInHierarchy);
 

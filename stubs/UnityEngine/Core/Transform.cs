@@ -11,15 +11,11 @@ namespace UnityEngine
         internal Transform m_Parent;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-
         public Vector3 position
         {
             get => m_Parent == null ? m_LocalPosition : m_Parent.position + m_LocalPosition;
             set => m_LocalPosition = m_Parent == null ? value : value - m_Parent.position;
         }
-
-        public Quaternion rotation { get => Quaternion.identity; set { } }
 
         public Vector3 up => Vector3.up;
 

@@ -101,8 +101,6 @@ namespace UnityEngine.InputSystem
         internal bool pressed;
         internal bool releasedThisFrame;
 
-        public bool isPressed => pressed;
-
         public bool wasReleasedThisFrame => releasedThisFrame;
     }
 

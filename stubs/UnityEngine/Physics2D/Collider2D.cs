@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public Vector2 size { get => m_Size; set => m_Size = value; }
 
-        public bool isTrigger { get; set; } = true;
-
         public bool OverlapPoint(Vector2 point)
         {
             var c = transform.position;

@@ -23,8 +23,6 @@ namespace UnityEngine.Pool
             this.maxSize = maxSize;
         }
 
-        public int CountInactive => inactive.Count;
-
         public T Get()
         {
             var item = inactive.Count > 0 ? inactive.Pop() : createFunc();

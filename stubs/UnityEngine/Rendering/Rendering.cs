@@ -38,8 +38,6 @@ namespace UnityEngine
         private readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
 
         public void SetColor(int nameID, Color value) => colors[nameID] = value;
-
-        public Color GetColor(int nameID) => colors.TryGetValue(nameID, out var c) ? c : Color.clear;
     }
 
     public class Renderer : Component
@@ -105,8 +103,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public bool orthographic { get; set; } = true;
 
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
 

@@ -108,8 +108,6 @@ namespace UnityEngine.Tilemaps
             if (tiles.ContainsKey(position)) colors[position] = color;
         }
 
-        public Color GetColor(Vector3Int position) => colors.TryGetValue(position, out var c) ? c : Color.white;
-
         /// <summary>The non-empty cells, for the player's `tiles` command.</summary>
         internal IEnumerable<KeyValuePair<Vector3Int, TileBase>> Cells => tiles;
     }

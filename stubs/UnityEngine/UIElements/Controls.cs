@@ -142,7 +142,6 @@ namespace UnityEngine.UIElements
             }
         }
 
-        public int range => Math.Abs(m_High - m_Low);
 
         public int value
         {

@@ -24,12 +24,8 @@ namespace UnityEngine.UIElements
 
         public IEventHandler currentTarget { get; internal set; }
 
-        public bool isPropagationStopped { get; private set; }
-
         /// <summary>Whether the event goes on to the target's ancestors after the target.</summary>
         internal virtual bool Bubbles => true;
-
-        public void StopPropagation() => isPropagationStopped = true;
 
         public void Dispose() { }
     }

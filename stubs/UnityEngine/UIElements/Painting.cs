@@ -11,13 +11,10 @@ namespace UnityEngine.UIElements
 {
     public class MeshGenerationContext
     {
-        internal MeshGenerationContext(VisualElement element)
+        internal MeshGenerationContext()
         {
-            visualElement = element;
             painter2D = new Painter2D();
         }
-
-        public VisualElement visualElement { get; }
 
         public Painter2D painter2D { get; }
     }
@@ -34,22 +31,14 @@ namespace UnityEngine.UIElements
 
         public Color fillColor { get; set; } = Color.white;
 
-        public float lineWidth { get; set; } = 1f;
-
         public void BeginPath() => path.Clear();
 
         public void MoveTo(Vector2 pos) => Segment($"move {P(pos)}");
 
-        public void LineTo(Vector2 pos) => Segment($"line {P(pos)}");
-
         public void Arc(Vector2 center, float radius, float startAngle, float endAngle, ArcDirection direction = ArcDirection.Clockwise) =>
             Segment($"arc {P(center)} r{F(radius)} {F(startAngle)}..{F(endAngle)}" + (direction == ArcDirection.CounterClockwise ? " ccw" : ""));
 
-        public void ClosePath() => Segment("close");
-
         public void Fill() => records.Add(Path() + "fill " + fillColor);
-
-        public void Stroke() => records.Add(Path() + $"stroke {strokeColor} w{F(lineWidth)}");
 
         private void Segment(string s) => path.Append(s).Append(' ');
 
@@ -62,17 +51,7 @@ namespace UnityEngine.UIElements
 
     public interface IVisualElementScheduledItem
     {
-        VisualElement element { get; }
-
-        bool isActive { get; }
-
         IVisualElementScheduledItem Every(long intervalMs);
-
-        IVisualElementScheduledItem StartingIn(long delayMs);
-
-        void Pause();
-
-        void Resume();
     }
 
     public interface IVisualElementScheduler
@@ -88,32 +67,26 @@ namespace UnityEngine.UIElements
 
         public IVisualElementScheduledItem Execute(Action timerUpdateEvent)
         {
-            var item = new ScheduledItem(owner, timerUpdateEvent, UIRuntime.NowMs);
+            var item = new ScheduledItem(owner, timerUpdateEvent);
             UIRuntime.Schedule(item);
             return item;
         }
     }
 
-    /// <summary>Runs once at the first UI update after its delay, then every interval if one is set, while its element is on the screen.</summary>
+    /// <summary>Runs once at the first UI update, then every interval if one is set, while its element is on the screen.</summary>
     internal sealed class ScheduledItem : IVisualElementScheduledItem
     {
         private readonly Action action;
-        private readonly double createdAt;
-        private long delay;
         private long interval;
         private double lastRun = double.NaN;
 
-        internal ScheduledItem(VisualElement element, Action action, double now)
+        internal ScheduledItem(VisualElement element, Action action)
         {
             this.element = element;
             this.action = action;
-            createdAt = now;
-            isActive = true;
         }
 
-        public VisualElement element { get; }
-
-        public bool isActive { get; private set; }
+        private readonly VisualElement element;
 
         internal bool done;
 
@@ -123,24 +96,10 @@ namespace UnityEngine.UIElements
             return this;
         }
 
-        public IVisualElementScheduledItem StartingIn(long delayMs)
-        {
-            delay = Math.Max(0, delayMs);
-            return this;
-        }
-
-        public void Pause() => isActive = false;
-
-        public void Resume() => isActive = true;
-
         internal void Tick(double now)
         {
-            if (!isActive || done || !element.IsOnScreen) return;
-            if (double.IsNaN(lastRun))
-            {
-                if (now + 1e-6 < createdAt + delay) return;
-            }
-            else if (interval <= 0 || now + 1e-6 < lastRun + interval) return;
+            if (done || !element.IsOnScreen) return;
+            if (!double.IsNaN(lastRun) && (interval <= 0 || now + 1e-6 < lastRun + interval)) return;
             lastRun = now;
             if (interval <= 0) done = true;
             try
@@ -160,8 +119,6 @@ namespace UnityEngine.UIElements
         private static readonly List<ScheduledItem> items = new List<ScheduledItem>();
         private static readonly List<VisualElement> dirty = new List<VisualElement>();
         private static bool hooked;
-
-        internal static double NowMs => Engine.unscaledTime * 1000;
 
         private static void Hook()
         {

@@ -67,7 +67,6 @@ namespace UnityEngine.UIElements
 
         public bool ClassListContains(string cls) => classes.Contains(cls);
 
-        public void ClearClassList() => classes.Clear();
 
         // ---- enabled ---------------------------------------------------------------------------
 
@@ -149,14 +148,6 @@ namespace UnityEngine.UIElements
             parent.hierarchyChildren.Add(this);
         }
 
-        /// <summary>Moves the element to the start of its parent's children.</summary>
-        public void SendToBack()
-        {
-            if (parent == null) return;
-            parent.hierarchyChildren.Remove(this);
-            parent.hierarchyChildren.Insert(0, this);
-        }
-
         internal void HierarchyInsert(int index, VisualElement child)
         {
             if (child == this) throw new ArgumentException("Cannot add an element to itself");
@@ -188,7 +179,7 @@ namespace UnityEngine.UIElements
         internal void Repaint()
         {
             repaintPending = false;
-            var ctx = new MeshGenerationContext(this);
+            var ctx = new MeshGenerationContext();
             try
             {
                 generateVisualContent?.Invoke(ctx);
@@ -209,7 +200,7 @@ namespace UnityEngine.UIElements
             if (e.Bubbles)
                 for (var p = parent; p != null; p = p.parent) path.Add(p);
             e.target = this;
-            for (int i = 0; i < path.Count && !e.isPropagationStopped; i++)
+            for (int i = 0; i < path.Count; i++)
             {
                 e.propagationPhase = i == 0 ? PropagationPhase.AtTarget : PropagationPhase.BubbleUp;
                 e.currentTarget = path[i];
