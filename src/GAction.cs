@@ -9,7 +9,6 @@ using UnityEngine.AI;
 /// </summary>
 public abstract class GAction : MonoBehaviour
 {
-    [SerializeField] private string actionName = "Action";
     /// <summary>
     /// What choosing this action costs the planner.
     /// </summary>
