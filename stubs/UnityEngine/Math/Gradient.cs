@@ -47,34 +47,31 @@ namespace UnityEngine
         {
             GradientColorKey[] k = m_ColorKeys;
             if (k.Length == 0) return Color.white;
-            if (t <= k[0].time) return k[0].color;
-            for (int i = 1; i < k.Length; i++)
-            {
-                if (t <= k[i].time)
-                {
-                    float span = k[i].time - k[i - 1].time;
-                    float f = span > 0f ? (t - k[i - 1].time) / span : 1f;
-                    return Color.Lerp(k[i - 1].color, k[i].color, f);
-                }
-            }
-            return k[k.Length - 1].color;
+            var (i, f) = Locate(t, Array.ConvertAll(k, key => key.time));
+            return f > 0f ? Color.Lerp(k[i].color, k[i + 1].color, f) : k[i].color;
         }
 
         private float EvaluateAlpha(float t)
         {
             GradientAlphaKey[] k = m_AlphaKeys;
             if (k.Length == 0) return 1f;
-            if (t <= k[0].time) return k[0].alpha;
-            for (int i = 1; i < k.Length; i++)
+            var (i, f) = Locate(t, Array.ConvertAll(k, key => key.time));
+            return f > 0f ? Mathf.Lerp(k[i].alpha, k[i + 1].alpha, f) : k[i].alpha;
+        }
+
+        /// <summary>The key at or before t and how far t lies towards the next key (0 outside the keys).</summary>
+        private static (int index, float blend) Locate(float t, float[] times)
+        {
+            if (t <= times[0]) return (0, 0f);
+            for (int i = 1; i < times.Length; i++)
             {
-                if (t <= k[i].time)
+                if (t <= times[i])
                 {
-                    float span = k[i].time - k[i - 1].time;
-                    float f = span > 0f ? (t - k[i - 1].time) / span : 1f;
-                    return Mathf.Lerp(k[i - 1].alpha, k[i].alpha, f);
+                    float span = times[i] - times[i - 1];
+                    return span > 0f ? (i - 1, (t - times[i - 1]) / span) : (i, 0f);
                 }
             }
-            return k[k.Length - 1].alpha;
+            return (times.Length - 1, 0f);
         }
     }
 }
