@@ -149,7 +149,7 @@ public class Scenes
         var lotManager = lotPrefab.AddComponent<LotManager>();
         var lotDetails = lotPrefab.AddComponent<HandleLotDetails>();
         On(lotPrefab, "dayPassed", lotManager.DayPassed);
-        On(lotPrefab, "monthPassed", lotManager.ReduceContractLength, lotManager.IncreaseMaintenanceLevel);
+        On(lotPrefab, "monthPassed", lotManager.IncreaseMaintenanceLevel, lotManager.ReduceContractLength);
         var acceptOffer = On<OfferData>(lotPrefab, "acceptOffer", lotDetails.SetAcceptedOffer, _ => lotManager.AcceptedContract());
         On<RealtorContract>(lotPrefab, "orderRealtor", lotDetails.SetRealtorOrder);
         On(lotPrefab, "realtorSearchAgain", lotDetails.RealtorSearchAgain);
@@ -398,7 +398,7 @@ public class Scenes
         Lot(shopsRoot, "C", 3, null, 0, 0, 0, 10, false);
         Lot(shopsRoot, "D", 4, null, 0, 0, 0, 85, false);
         Lot(shopsRoot, "E", 5, shops[5], 1200, 0.03f, 12, 88, false);
-        Lot(shopsRoot, "F", 6, null, 0, 0, 0, 50, true);
+        Lot(shopsRoot, "F", 6, null, 0, 0, 0, 100, true);
 
         // ---- the goal-planning shopper ----
         var shopper = Obj("Shopper", null, new Vector3(-6, -2));

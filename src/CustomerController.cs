@@ -24,6 +24,8 @@ public class CustomerController : MonoBehaviour, IPointerDownHandler, IPointerUp
     [SerializeField]
     private TransactionData transactionData;
     [SerializeField]
+    private FloatVariable mallMoney;
+    [SerializeField]
     private CustomersSatisfaction customersSatisfaction;
 
     public Car Car { private get; set; }
@@ -128,7 +130,7 @@ public class CustomerController : MonoBehaviour, IPointerDownHandler, IPointerUp
         {
             if (entry.Visited)
             {
-                break;
+                continue;
             }
 
             if (entry.ShoppingPriority == ShoppingPriority.Curious)
@@ -185,6 +187,7 @@ public class CustomerController : MonoBehaviour, IPointerDownHandler, IPointerUp
         float commission = this.CustomerData.CurrentShop.Commission;
         int productPrice = this.CustomerData.CurrentShop.ShopData.GetProductPrice(this.CustomerData.CurrentEntry.ProductData);
         transactionData.AddTransaction(TransactionType.Commission, commission * productPrice);
+        mallMoney.Value += commission * productPrice;
         transform.position = this.currentTarget;
         this.agent.enabled = true;
         CustomerData.CurrentEntry.Visited = true;

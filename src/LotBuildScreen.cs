@@ -77,6 +77,7 @@ public class LotBuildScreen : MonoBehaviour
         confirmBuildButton = buildContainer.Q<Button>("ConfirmButton");
         confirmBuildButton.clicked += () =>
         {
+            buildMode.Value = false;
             confirmBuildSelectedLot.Raise();
             leaveLotBuildMode.Raise();
             buildContainer.style.display = DisplayStyle.None;

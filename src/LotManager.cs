@@ -418,6 +418,7 @@ public class LotManager : MonoBehaviour
             contractData.ContractLength = 0;
             contractData.Rent = 0f;
             contractData.Commission = 0f;
+            contractExpiredEvent.Raise(contractData);
 
             disasterNotificationData = new NotificationData(disasterData.Description,
                                                             disasterData.Icon,
@@ -432,7 +433,7 @@ public class LotManager : MonoBehaviour
         }
 
         if (lotInformation.MaintenanceLevel > contractMaintenanceThreshold.Value &&
-            lotInformation.MaintenanceLevel < contractMaintenanceThreshold.Value + maintenanceLevelIncrease)
+            lotInformation.MaintenanceLevel <= contractMaintenanceThreshold.Value + maintenanceLevelIncrease)
         {
             if (lotInformation.LotState == LotState.Empty)
             {
@@ -444,13 +445,13 @@ public class LotManager : MonoBehaviour
         }
 
         if (lotInformation.MaintenanceLevel > 75 &&
-            lotInformation.MaintenanceLevel < 75 + maintenanceLevelIncrease)
+            lotInformation.MaintenanceLevel <= 75 + maintenanceLevelIncrease)
         {
             notificationEvent.Raise(renovationNotificationData);
         }
 
         if (lotInformation.MaintenanceLevel > 95 &&
-            lotInformation.MaintenanceLevel < 95 + maintenanceLevelIncrease)
+            lotInformation.MaintenanceLevel <= 95 + maintenanceLevelIncrease)
         {
             disposeNotificationEvent.Raise(renovationNotificationData);
             notificationEvent.Raise(urgentRenovationNotificationData);

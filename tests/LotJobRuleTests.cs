@@ -120,9 +120,9 @@ public class LotJobRuleTests
     }
 
     [Theory]
-    [InlineData(73, LotState.Empty, "This lot needs to be renovated!")]
-    [InlineData(78, LotState.Unavailable, null)]
-    [InlineData(94, LotState.Empty, "This lot will burn any minute!")]
+    [InlineData(75, LotState.Empty, "This lot needs to be renovated!")]
+    [InlineData(80, LotState.Unavailable, null)]
+    [InlineData(95, LotState.Empty, "This lot will burn any minute!")]
     [InlineData(97, LotState.Disaster, "A fire broke out in a lot!")]
     public void MonthlyWearRaisesItsNoticesMakesEmptyLotsUnavailableAndAtHundredAFire(int wear, LotState state, string notice)
     {

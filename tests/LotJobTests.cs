@@ -18,6 +18,9 @@ public static class LotScene
 
     public static List<TransactionDetails> Transactions => Game.Field<TransactionData>(Clicker, "transactionData").GetTransactions();
 
+    /// <summary>The commissions booked so far; the shoppers' lists are shuffled, so what they buy varies.</summary>
+    public static float Commission => Transactions.Where(t => t.Type == TransactionType.Commission).Sum(t => t.Amount);
+
     public static Tilemap Overlay(int x) => Game.Field<Tilemap>(At(x).GetComponentInChildren<OverlayManager>(), "overlayTilemap");
 
     public static string Tile(Tilemap map, int x, int y = 2) => map.GetTile(new Vector3Int(x, y, 0))?.name;
@@ -76,7 +79,7 @@ public class LotJobTests
     [InlineData("2.5", "EmptyInfoContainer", "16%", "(2, 2) selectedLotTile\n")]
     [InlineData("4.5", "UnplaceableContainer", "91%", "(4, 2) selectedLotTile\n")]
     [InlineData("5.5", "ContractInfoContainer", "94%", "(5, 2) selectedLotTile\n")]
-    [InlineData("6.5", "LotDestroyedContainer", "50%", "(6, 2) selectedLotTile\n")]
+    [InlineData("6.5", "LotDestroyedContainer", "100%", "(6, 2) selectedLotTile\n")]
     public void TappingALotShowsThePanelOfItsStateWithMaintenanceAndUpkeep(string x, string panel, string wear, string highlight)
     {
         var game = new Game();
@@ -179,6 +182,8 @@ public class LotJobTests
         Assert.Equal(months - 2, contract.ContractLength);
         Assert.Contains("The contract will end soon!", game.Screen());
         Assert.Equal(1, LotScene.At(0).GetContractData().ContractLength);
+        var expiring = LotScene.At(0).GetComponentInChildren<SpriteRenderer>();
+        Assert.True(expiring.enabled && expiring.sprite.name == "Expiring");
 
         game.Run("wait 29");
         Assert.Equal(LotState.Empty, LotScene.State(0));
@@ -309,6 +314,25 @@ public class LotJobTests
         Assert.Equal(new Vector3Int(3, 2, 0), LotScene.At(3).GetLotInformation().EntranceTilePosition);
         game.Run("tap 2.5 2.5");
         Assert.Contains("#CreateButton", game.Screen());
+    }
+
+    [Fact]
+    public void PauseWorksAgainAfterALotBuildIsConfirmed()
+    {
+        var game = new Game();
+        game.Run("tap 3.5 2.5", "click EditButton", "click ConfirmButton", "key Pause", "wait 2");
+        Assert.Equal("1", game.Text("dayText"));
+        Assert.Contains("\"PAUSED\"", game.Screen());
+    }
+
+    [Fact]
+    public void TheBurntLotFCanBeRenovatedBackToAnEmptyLot()
+    {
+        var game = new Game();
+        game.Run("tap 6.5 2.5", "click RenovateButton");
+        Assert.Equal(LotState.Renovating, LotScene.State(6));
+        game.WaitUntil(() => LotScene.State(6) != LotState.Renovating);
+        Assert.Equal(LotState.Empty, LotScene.State(6));
     }
 
     [Fact]

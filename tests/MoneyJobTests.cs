@@ -27,7 +27,7 @@ public class MoneyJobTests
         var upkeep = Enumerable.Repeat((TransactionType.Upkeep, -500f, 1), 6);
         var rents = new[] { 1500f, 0, 0, 0, 1200, 0 }.Select(rent => (TransactionType.Rent, rent, 1));
         Assert.Equal(rents.Prepend((TransactionType.Loan, 10000f, 1)).Append((TransactionType.Loan, -875f, 1)).Concat(upkeep).Append((TransactionType.Marketing, -4000f, 1)), booked);
-        Assert.Equal("€ 54.825", game.Text("moneyText"));
+        Assert.Equal(Euro(54825 + LotScene.Commission), game.Text("moneyText"));
 
         game.Run("click InformationButton");
         Assert.Equal("Cashflow: " + Euro(transactions.Sum(t => t.Amount)), game.Text("CashflowLabel"));
@@ -39,7 +39,7 @@ public class MoneyJobTests
     {
         var game = new Game();
         game.Run("click InformationButton", "click MarketingButton", "slide CustomersSlider 5", "slide RatingSlider 3", "click CloseButton", "wait 28.5");
-        Assert.Equal("€ 4.700", game.Text("moneyText"));
+        Assert.Equal(Euro(4700 + LotScene.Commission), game.Text("moneyText"));
         Assert.Contains("\"Your balance is low!\"", game.Screen());
 
         game.Run("click FinancesButton", "click LoanButton", "click TakeLoanButton", "click CloseButton");
@@ -94,11 +94,11 @@ public class MoneyJobTests
         Assert.Equal(("Total remaining balance", "Repay loan"), (game.Text("LoanDescription"), game.Text("TakeLoanButton")));
 
         game.Run("click CloseButton", "wait 28.7", "click FinancesButton", "click LoanButton");
-        Assert.Equal("€ 58.825", game.Text("moneyText"));
+        Assert.Equal(Euro(58825 + LotScene.Commission), game.Text("moneyText"));
         Assert.Equal(("€ 9.125", "per month for 11 months"), (game.Text("LoanAmountLabel"), game.Text("DurationLabel")));
 
         game.Run("click TakeLoanButton");
-        Assert.Equal("€ 49.700", game.Text("moneyText"));
+        Assert.Equal(Euro(49700 + LotScene.Commission), game.Text("moneyText"));
         Assert.Equal(("Total amount", "€ 20.000", "Take loan"), (game.Text("LoanDescription"), game.Text("LoanAmountLabel"), game.Text("TakeLoanButton")));
         Assert.DoesNotContain("(disabled)", game.Line("MoneySlider"));
         Assert.Equal("Active loans: 0", game.Text("GoalStatus", 3));
@@ -116,7 +116,7 @@ public class MoneyJobTests
         Assert.Equal(2, game.Screen().Split('\n').Count(l => l.EndsWith("bg=UI_Star")));
 
         game.Run("click CloseButton", "wait 28.7");
-        Assert.Equal("€ 41.700", game.Text("moneyText"));
+        Assert.Equal(Euro(41700 + LotScene.Commission), game.Text("moneyText"));
         Assert.Equal(3, arrived);
         game.Run("wait 10");
         Assert.Equal(5, arrived);

@@ -64,7 +64,7 @@ public class OutdoorJobTests
         game.Run("click EraseBtn", "point -1.5 -1.5", "wait 0.1", "point -2.5 -2.5", "wait 0.1");
         Assert.Equal("€ 500", Shown(game, "PricePreview"));
         game.Run("tap -2.5 -2.5");
-        Assert.Equal("€ 50.000", game.Text("moneyText"));
+        Assert.Equal(MoneyJobTests.Euro(50000 + LotScene.Commission), game.Text("moneyText"));
         Assert.Equal("", game.Run("tiles Street"));
         Assert.Equal(2, Game.Field<GameObjectList>(Game.Find<CustomerSpawner>("CustomerSpawner"), "parkingLots").Value.Count);
         Assert.Empty(game.Exceptions);
@@ -129,6 +129,44 @@ public class OutdoorJobTests
         game.Run("wait 1");
         Assert.InRange(Vector3.Distance(street, customer.transform.position), 3f, 4f);
         Assert.Empty(game.Exceptions);
+    }
+
+    [Fact]
+    public void WhenTheShopCatchesFireTheCustomerInsideIsPutBackOnTheStreet()
+    {
+        var game = new Game();
+        game.Run("wait 8.5");
+        var customer = GameObject.Find("Customer(Clone)");
+        var lot = LotScene.At((int)customer.transform.position.x);
+        lot.GetLotInformation().MaintenanceLevel = 99;
+        lot.IncreaseMaintenanceLevel();
+        Assert.Equal(LotState.Disaster, lot.GetLotState());
+        Assert.Equal(1.5f, customer.transform.position.y, 1);
+        game.Run("wait 4.5");
+        Assert.Empty(game.Exceptions);
+    }
+
+    [Fact]
+    public void TheCommissionOfAPurchaseIsPaidIntoTheBalance()
+    {
+        var game = new Game();
+        game.WaitUntil(() => LotScene.Transactions.Any(t => t.Type == TransactionType.Commission));
+        var commission = LotScene.Transactions.Single(t => t.Type == TransactionType.Commission).Amount;
+        Assert.True(commission > 0);
+        Assert.Equal(50000 + commission, LotScene.Money);
+    }
+
+    [Fact]
+    public void AReplanKeepsTheEntriesStillToBuyAfterOneWasBought()
+    {
+        var game = new Game();
+        game.Run("wait 8.5");
+        var customer = Game.Find<CustomerController>("Customer(Clone)");
+        var data = (CustomerData)typeof(CustomerController).GetProperty("CustomerData").GetValue(customer);
+        foreach (var entry in data.ShoppingList) entry.ShoppingPriority = ShoppingPriority.MustHave;
+        data.ShoppingList[0].Visited = true;
+        customer.ContractExpired(new ContractData());
+        Assert.Equal(data.ShoppingList.Count, data.ShoppingPlan.Count);
     }
 
     [Fact]

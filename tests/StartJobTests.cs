@@ -73,7 +73,7 @@ public class StartJobTests
         var game = new Game();
         Assert.Equal("€ 50.000", game.Text("moneyText"));
         game.Run("wait 29");
-        Assert.Equal("€ 49.700", game.Text("moneyText"));
+        Assert.Equal(MoneyJobTests.Euro(49700 + LotScene.Commission), game.Text("moneyText"));
     }
 
     [Fact]
