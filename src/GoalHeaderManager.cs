@@ -22,6 +22,7 @@ public class GoalHeaderManager : MonoBehaviour
     [SerializeField]
     private GameEvent successEvent;
     private List<TemplateContainer> goalTemplateContainers;
+    private Coroutine allGoalsCheck;
 
     private void Start()
     {
@@ -57,7 +58,13 @@ public class GoalHeaderManager : MonoBehaviour
         {
             goalBar.style.backgroundColor = finishedColor;
             // Checked on every reached report, so achieving the last goal is what raises success.
-            StartCoroutine(CheckAllGoalsAchieved());
+            // A check still waiting for this frame's end is replaced, so goals reached in one
+            // frame raise success once.
+            if (allGoalsCheck != null)
+            {
+                StopCoroutine(allGoalsCheck);
+            }
+            allGoalsCheck = StartCoroutine(CheckAllGoalsAchieved());
         }
         else
         {

@@ -22,6 +22,7 @@ public class GoalManager : MonoBehaviour
     [SerializeField]
     private GameEvent successEvent;
     private List<TemplateContainer> goalTemplateContainers;
+    private Coroutine allGoalsCheck;
 
     private void Start()
     {
@@ -58,8 +59,13 @@ public class GoalManager : MonoBehaviour
         {
             goalBar.style.backgroundColor = finishedColor;
             // A goal that drops back below its target switches to unfinishedColor but starts no
-            // check.
-            StartCoroutine(CheckAllGoalsAchieved());
+            // check. A check still waiting for this frame's end is replaced, so goals reached in
+            // one frame raise success once.
+            if (allGoalsCheck != null)
+            {
+                StopCoroutine(allGoalsCheck);
+            }
+            allGoalsCheck = StartCoroutine(CheckAllGoalsAchieved());
         }
         else
         {

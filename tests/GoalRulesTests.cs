@@ -82,4 +82,16 @@ public class GoalRulesTests
 
         Assert.Equal(new[] { (2, true, 100), (2, false, 50), (2, false, 34), (2, false, 67), (2, true, 100) }, seen);
     }
+
+    [Fact]
+    public void GoalsReachedInOneFrameRaiseSuccessOnce()
+    {
+        var game = new Game();
+        int raised = 0;
+        MoneyJobTests.Field<GameEvent>("Goals", "successEvent").RegisterListener(() => raised++);
+        MoneyJobTests.Field<IntVariable>("RatingManager", "mallRating").Value = 3;
+        MoneyJobTests.Field<FloatVariable>("MoneyManager", "mallMoney").Value = 100000;
+        game.Run("wait 0.1");
+        Assert.Equal(1, raised);
+    }
 }
