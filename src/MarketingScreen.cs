@@ -49,6 +49,7 @@ public class MarketingScreen : MonoBehaviour
 
         marketingVariable.CustomersPerMonth = 1;
         marketingVariable.AdvertisedRating = 1;
+        UpdateCosts();
     }
 
     private void UpdateCosts()

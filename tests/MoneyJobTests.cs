@@ -94,11 +94,11 @@ public class MoneyJobTests
         Assert.Equal(("Total remaining balance", "Repay loan"), (game.Text("LoanDescription"), game.Text("TakeLoanButton")));
 
         game.Run("click CloseButton", "wait 28.7", "click FinancesButton", "click LoanButton");
-        Assert.Equal(Euro(58825 + LotScene.Commission), game.Text("moneyText"));
+        Assert.Equal(Euro(57825 + LotScene.Commission), game.Text("moneyText"));
         Assert.Equal(("€ 9.125", "per month for 11 months"), (game.Text("LoanAmountLabel"), game.Text("DurationLabel")));
 
         game.Run("click TakeLoanButton");
-        Assert.Equal(Euro(49700 + LotScene.Commission), game.Text("moneyText"));
+        Assert.Equal(Euro(48700 + LotScene.Commission), game.Text("moneyText"));
         Assert.Equal(("Total amount", "€ 20.000", "Take loan"), (game.Text("LoanDescription"), game.Text("LoanAmountLabel"), game.Text("TakeLoanButton")));
         Assert.DoesNotContain("(disabled)", game.Line("MoneySlider"));
         Assert.Equal("Active loans: 0", game.Text("GoalStatus", 3));
@@ -111,7 +111,9 @@ public class MoneyJobTests
         var customers = Field<CustomerDataList>("CustomerSpawner", "customers");
         int arrived = customers.Count();
         customers.ElementAdded.AddListener(_ => arrived++);
-        game.Run("click InformationButton", "click MarketingButton", "slide CustomersSlider 2", "slide RatingSlider 2");
+        game.Run("click InformationButton", "click MarketingButton");
+        Assert.Equal(("1", "€ 1.000"), (game.Text("CustomersLabel"), game.Text("CostsLabel")));
+        game.Run("slide CustomersSlider 2", "slide RatingSlider 2");
         Assert.Equal(("2", "€ 8.000"), (game.Text("CustomersLabel"), game.Text("CostsLabel")));
         Assert.Equal(2, game.Screen().Split('\n').Count(l => l.EndsWith("bg=UI_Star")));
 

@@ -37,7 +37,7 @@ public class MoneyRuleTests
         manager.MonthPassed();
         Assert.Equal(("Total amount", "€ 20.000", "Take loan"), (game.Text("LoanDescription"), game.Text("LoanAmountLabel"), game.Text("TakeLoanButton")));
         Assert.Equal("Active loans: 1", game.Text("GoalStatus", 3));
-        Assert.Equal(50000f - 12 * (1750 + 2430 + 300), money.Value);
+        Assert.Equal(50000f - 12 * (1750 + 2430 + 300 + 1000), money.Value);
     }
 
     [Fact]

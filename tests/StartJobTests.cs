@@ -73,7 +73,7 @@ public class StartJobTests
         var game = new Game();
         Assert.Equal("€ 50.000", game.Text("moneyText"));
         game.Run("wait 29");
-        Assert.Equal(MoneyJobTests.Euro(49700 + LotScene.Commission), game.Text("moneyText"));
+        Assert.Equal(MoneyJobTests.Euro(48700 + LotScene.Commission), game.Text("moneyText"));
     }
 
     [Fact]
