@@ -23,7 +23,7 @@ public class DisplayLoans : MonoBehaviour
         yield return new WaitForEndOfFrame();
         var document = GetComponentInParent<UIDocument>();
         loanContainer = document.rootVisualElement.Q<VisualElement>("LoanContainer");
-        checkLoanRepayments = new List<UnityAction>(new UnityAction[3]);
+        checkLoanRepayments = new List<UnityAction>(new UnityAction[loanInfos.Count]);
         SetupLoanInfos();
     }
 
@@ -176,6 +176,6 @@ public class DisplayLoans : MonoBehaviour
 
     private int CalculateMonthlyRate(int amount, int interestRate, int duration)
     {
-        return (int)(amount * Mathf.Pow((float)(1 + interestRate * 0.01), duration / 12) / duration);
+        return (int)(amount * Mathf.Pow((float)(1 + interestRate * 0.01), duration / 12f) / duration);
     }
 }

@@ -85,7 +85,7 @@ public class MoneyManager : MonoBehaviour
 
     private void CheckBalance()
     {
-        if (mallMoney.Value < lowBalanceNotificationThreshold && !lowBalanceNotificationShown)
+        if (mallMoney.Value < lowBalanceNotificationThreshold && mallMoney.Value >= 1 && !lowBalanceNotificationShown)
         {
             notificationEvent.Raise(lowBalanceNotification);
             lowBalanceNotificationShown = true;
@@ -104,7 +104,7 @@ public class MoneyManager : MonoBehaviour
             bankruptcyNotificationShown = true;
             notificationEvent.Raise(bankruptcyNotification);
         }
-        else if (mallMoney.Value > 0 && bankruptcyNotificationShown)
+        else if (mallMoney.Value >= 1 && bankruptcyNotificationShown)
         {
             daysOfBankruptcy = 0;
             bankruptcyNotificationShown = false;

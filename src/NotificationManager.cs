@@ -129,10 +129,10 @@ public class NotificationManager : MonoBehaviour
     {
         // Matches by reference, so only an element showing this exact NotificationData instance
         // counts. Hidden pooled elements can still carry old userData, but they have no callback
-        // entry and the guard above skips them.
+        // entry, so they are passed over for the live element.
         foreach(VisualElement element in notificationContainer.Children())
         {
-            if(element.userData == data)
+            if(element.userData == data && notificationCallbacks.ContainsKey(element))
             {
                 DisposeNotification(element);
                 break;
