@@ -62,7 +62,7 @@ public class DisplayMallInformation : MonoBehaviour, IDisplayInformation
 
         customerSatisfactionBar = mallInfoContainer.Q<VisualElement>("CustomerSatisfaction").Q<SatisfactionBar>();
         customersSatisfaction.OverallCustomerSatisfactionChanged.AddListener(() => customerSatisfactionBar.SetSatisfaction((int)(customersSatisfaction.OverallSatisfaction * 100)));
-        customerSatisfactionBar.SetSatisfaction(100);
+        customerSatisfactionBar.SetSatisfaction((int)(customersSatisfaction.OverallSatisfaction * 100));
 
         activeShopsLabel = mallInfoContainer.Q<Label>("ActiveShopsLabel");
 
@@ -75,6 +75,12 @@ public class DisplayMallInformation : MonoBehaviour, IDisplayInformation
 
         ratingContainer.RegisterCallback<PointerEnterEvent>(ShowRatingDescription);
         ratingContainer.RegisterCallback<PointerLeaveEvent>(HideRatingDescription);
+    }
+
+    private void OnDestroy()
+    {
+        mallRating.valueChanged.RemoveListener(RatingChanged);
+        lotInformationList.EmptyContractsChanged.RemoveListener(EmptyShopsChanged);
     }
 
     /// <summary>

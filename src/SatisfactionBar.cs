@@ -62,9 +62,10 @@ public class SatisfactionBar : VisualElement
 
     public void SetSatisfaction(int percentage)
     {
-        // Integer division truncates toward zero, so 0 to 34 give index 0 (5 gives -5 / 25 = 0).
-        // 35 to 59 give 1, 60 to 84 give 2, 85 to 109 give 3, and index 4 needs 110 to 134.
-        Smiley.style.backgroundImage = smileys[(percentage - 10) / 25]; //shift the percentage to align the breakpoints with the elements in the list
+        // Integer division truncates, so 0 to 14 give index 0, 15 to 39 give 1, 40 to 64 give 2,
+        // 65 to 89 give 3 and 90 to 100 give 4: each face covers the percentages around its
+        // gradient key.
+        Smiley.style.backgroundImage = smileys[(percentage + 10) / 25]; //shift the percentage to align the breakpoints with the elements in the list
         Bar.style.width = new Length(Mathf.Min(percentage, 100), LengthUnit.Percent);
         Bar.style.backgroundColor = gradient.Evaluate(percentage / 100f);
     }
