@@ -62,7 +62,7 @@ public class CameraControl : MonoBehaviour
         // cut off values with a squared magnitude below 0.1
         if (newTargetPosition.sqrMagnitude > 0.1f)
         {
-            targetPosition += newTargetPosition;
+            targetPosition = newTargetPosition;
         }
         else
         {

@@ -118,6 +118,8 @@ public class StartJobTests
     {
         var game = new Game();
         var camera = Camera.main;
+        game.Run("key Move 1 0 0.3");
+        Assert.Equal(1.18f, camera.transform.position.x, 2);
         game.Run("key Move 1 0 3");
         Assert.Equal(3f, camera.transform.position.x, 2);
 
