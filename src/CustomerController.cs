@@ -128,7 +128,8 @@ public class CustomerController : MonoBehaviour, IPointerDownHandler, IPointerUp
 
         foreach (ShoppingListEntry entry in this.CustomerData.ShoppingList)
         {
-            if (entry.Visited)
+            // the entry under way is not queued again while its shop still runs
+            if (entry.Visited || entry == this.CustomerData.CurrentEntry && this.CustomerData.CurrentShop.ShopData)
             {
                 continue;
             }
@@ -167,6 +168,7 @@ public class CustomerController : MonoBehaviour, IPointerDownHandler, IPointerUp
                 transform.position = this.currentTarget;
                 this.agent.enabled = true;
                 StopCoroutine(this.enterShopCoroutine);
+                this.enterShopCoroutine = null;
                 Debug.Log("Stopping coroutine", this);
             }
 
@@ -191,6 +193,7 @@ public class CustomerController : MonoBehaviour, IPointerDownHandler, IPointerUp
         transform.position = this.currentTarget;
         this.agent.enabled = true;
         CustomerData.CurrentEntry.Visited = true;
+        this.enterShopCoroutine = null;
         this.CustomerData.ShoppingListChangedEvent.Invoke();
         this.CustomerData.ShoppingPlan.Dequeue()();
     }

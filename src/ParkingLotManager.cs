@@ -2,8 +2,7 @@
  * Hands out parking spaces to cars: usedLots maps each registered lot to whether it is taken,
  * parkedCars maps each car to its lot, and cars that arrive when nothing is free wait in a
  * first-in, first-out queue. ParkingLotAdded and ParkingLotRemoved keep the shared list and
- * usedLots in step, and FreeParkingLot hands the released space to the car that has waited
- * longest.
+ * usedLots in step, and a new or released space goes to the car that has waited longest.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,6 +34,11 @@ public class ParkingLotManager : MonoBehaviour
         parkingLots.Value.Add(parkingLot);
         // Dictionary.Add throws if the same lot is added twice.
         usedLots.Add(parkingLot, false);
+
+        if (waitingCars.Count > 0)
+        {
+            RegisterCar(waitingCars.Dequeue());
+        }
     }
 
     public void ParkingLotRemoved(GameObject parkingLot)
@@ -93,17 +97,20 @@ public class ParkingLotManager : MonoBehaviour
         // The car must currently be parked, because a car that is waiting or was never registered
         // makes the indexer throw KeyNotFoundException.
         GameObject usedLot = parkedCars[car];
-        usedLots[usedLot] = false;
+        // A lot removed while the car stood on it stays out of usedLots.
+        if (usedLots.ContainsKey(usedLot))
+        {
+            usedLots[usedLot] = false;
+        }
         parkedCars.Remove(car);
 
-        if(waitingCars.Count < 1)
+        if(waitingCars.Count < 1 || !HasFreeParkingLot())
         {
             return;
         }
 
         Car waitingCar = waitingCars.Dequeue();
-        // The lot freed just above is always marked free in usedLots, so this call finds at least
-        // one free lot.
+        // HasFreeParkingLot has just found a free lot, so this call finds one.
         GameObject freeLot = GetFreeParkingLot();
         waitingCar.AssignParkingLot(freeLot.transform.position);
         parkedCars[waitingCar] = freeLot;

@@ -71,6 +71,21 @@ public class OutdoorJobTests
     }
 
     [Fact]
+    public void ASpaceErasedUnderAParkedCarIsNotHandedOutAgainWhenThatCarLeaves()
+    {
+        var game = new Game();
+        game.Run("click InformationButton", "click MarketingButton", "slide CustomersSlider 10", "click CloseButton");
+        game.Run("click BuildButton", "click ParkingBtn", "tap -2.5 -2.5", "tap -1.5 -2.5", "key Cancel", "wait 14");
+        Assert.Contains("(-2.5, -2.5)", Where(game, "Car(Clone)"));
+
+        game.Run("click EraseBtn", "tap -2.5 -2.5", "key Cancel");
+        game.WaitUntil(() => !Where(game, "Car(Clone)").Contains("(-2.5, -2.5)"));
+        game.WaitUntil(() => Where(game, "Car(Clone)").Contains("(-2.5, -2.5)"), 60);
+        Assert.DoesNotContain("(-2.5, -2.5)", Where(game, "Car(Clone)"));
+        Assert.Empty(game.Exceptions);
+    }
+
+    [Fact]
     public void CarsParkCustomersShopAndLeaveWhileSpacesAndTheMonthsAllowanceLast()
     {
         var game = new Game();
@@ -167,6 +182,39 @@ public class OutdoorJobTests
         data.ShoppingList[0].Visited = true;
         customer.ContractExpired(new ContractData());
         Assert.Equal(data.ShoppingList.Count, data.ShoppingPlan.Count);
+    }
+
+    [Fact]
+    public void WhenAnotherShopsContractEndsTheCustomerInAShopDoesNotBuyTheSameEntryAgain()
+    {
+        var game = new Game();
+        game.Run("wait 8.5");
+        var customer = Game.Find<CustomerController>("Customer(Clone)");
+        var data = (CustomerData)typeof(CustomerController).GetProperty("CustomerData").GetValue(customer);
+        var entry = data.CurrentEntry;
+        var other = customer.transform.position.x < 2.5f ? "5.8" : "0.8";
+        game.Run($"tap {other} 2.8", "click TerminateContractButton", "click YesButton", "wait 4.5");
+        Assert.True(entry.Visited);
+        Assert.NotSame(entry, data.CurrentEntry);
+    }
+
+    [Fact]
+    public void WhenTheNextShopsContractEndsAfterABuyTheCustomerWalksOnFromWhereItIs()
+    {
+        var game = new Game();
+        game.Run("wait 8.5");
+        var customer = Game.Find<CustomerController>("Customer(Clone)");
+        var data = (CustomerData)typeof(CustomerController).GetProperty("CustomerData").GetValue(customer);
+        var first = data.CurrentShop;
+        for (int i = 0; i < 500 && (data.CurrentShop == null || data.CurrentShop == first); i++) game.Run("wait 0.02");
+        Assert.NotNull(data.CurrentShop);
+        var next = LotScene.At(0).GetLotInformation().ContractData == data.CurrentShop ? "0.8" : "5.8";
+        var at = customer.transform.position;
+
+        var log = game.Run($"tap {next} 2.8", "click TerminateContractButton", "click YesButton");
+        Assert.DoesNotContain("Placed on street", log);
+        Assert.InRange(Vector3.Distance(at, customer.transform.position), 0f, 1f);
+        Assert.Empty(game.Exceptions);
     }
 
     [Fact]
