@@ -55,6 +55,15 @@ public class BuildCreator : MonoBehaviour
         tilemaps = new System.Collections.Generic.List<Tilemap> { streetMap, decoMap, environmentMap };
     }
 
+    private void OnDestroy()
+    {
+        playerInput.actions["MousePosition"].performed -= OnMouseMove;
+        playerInput.actions["PrimaryClick"].performed -= OnPrimaryClick;
+        playerInput.actions["PrimaryClick"].started -= OnPrimaryClick;
+        playerInput.actions["PrimaryClick"].canceled -= OnPrimaryClick;
+        playerInput.actions["Cancel"].performed -= Cancel;
+    }
+
     private void Update()
     {
         if (selectedObj != null)
@@ -171,6 +180,10 @@ public class BuildCreator : MonoBehaviour
     {
         selectedObj = null;
         previewMap.ClearAllTiles();
+        if (lastPreviewDeleteMap != null)
+        {
+            lastPreviewDeleteMap.SetColor(lastPreviewDeletePosition, Color.white);
+        }
         hidePricePreview.Raise();
     }
 

@@ -12,6 +12,7 @@ public class PricePreview : MonoBehaviour
     new Renderer renderer;
     TMPro.TextMeshPro textMesh;
     float currentPrice;
+    InputAction mousePosition;
 
     void Awake()
     {
@@ -19,7 +20,14 @@ public class PricePreview : MonoBehaviour
         textMesh = GetComponent<TMPro.TextMeshPro>();
         mallMoney.valueChanged.AddListener(CheckBuildCosts);
 
-        Camera.main.GetComponentInChildren<PlayerInput>().actions["MousePosition"].performed += OnMouseMove;
+        mousePosition = Camera.main.GetComponentInChildren<PlayerInput>().actions["MousePosition"];
+        mousePosition.performed += OnMouseMove;
+    }
+
+    void OnDestroy()
+    {
+        mallMoney.valueChanged.RemoveListener(CheckBuildCosts);
+        mousePosition.performed -= OnMouseMove;
     }
 
     void OnMouseMove(InputAction.CallbackContext ctx)
