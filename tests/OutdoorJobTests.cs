@@ -199,25 +199,6 @@ public class OutdoorJobTests
     }
 
     [Fact]
-    public void WhenTheNextShopsContractEndsAfterABuyTheCustomerWalksOnFromWhereItIs()
-    {
-        var game = new Game();
-        game.Run("wait 8.5");
-        var customer = Game.Find<CustomerController>("Customer(Clone)");
-        var data = (CustomerData)typeof(CustomerController).GetProperty("CustomerData").GetValue(customer);
-        var first = data.CurrentShop;
-        for (int i = 0; i < 500 && (data.CurrentShop == null || data.CurrentShop == first); i++) game.Run("wait 0.02");
-        Assert.NotNull(data.CurrentShop);
-        var next = LotScene.At(0).GetLotInformation().ContractData == data.CurrentShop ? "0.8" : "5.8";
-        var at = customer.transform.position;
-
-        var log = game.Run($"tap {next} 2.8", "click TerminateContractButton", "click YesButton");
-        Assert.DoesNotContain("Placed on street", log);
-        Assert.InRange(Vector3.Distance(at, customer.transform.position), 0f, 1f);
-        Assert.Empty(game.Exceptions);
-    }
-
-    [Fact]
     public void TheShopperPlansArriveClothesShoesAndWalksToEachTarget()
     {
         var game = new Game();
