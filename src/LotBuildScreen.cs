@@ -114,6 +114,11 @@ public class LotBuildScreen : MonoBehaviour
         
         mallMoney.valueChanged.AddListener(CheckConfirmButton);
     }
+
+    private void OnDestroy()
+    {
+        mallMoney.valueChanged.RemoveListener(CheckConfirmButton);
+    }
     
     public void ShowLotBuildMenu()
     {
@@ -124,6 +129,8 @@ public class LotBuildScreen : MonoBehaviour
         pauseGameEvent.Raise();
         
         validBuilding = true;
+        validDoor = true;
+        currentBuildingPrice = 0;
         CheckConfirmButton();
         
         expandButton.RemoveFromClassList(selected);

@@ -102,6 +102,11 @@ public class TileClicker : MonoBehaviour
 
             if (selectedObject.Value.TryGetComponent(out BuildingHandler activeLotHandler))
             {
+                if (activeLotHandler != activeLot)
+                {
+                    (selectedDoorPosition, doorDirection) = activeLotHandler.GetEntrance();
+                }
+
                 activeLot = activeLotHandler;
                 DrawBorderSelection();
             }
@@ -114,6 +119,7 @@ public class TileClicker : MonoBehaviour
             selectedExpandTilePositions.Clear();
             selectedReleaseTilePositions.Clear();
             activeLot.SetEntrance(activeLot.GetEntrance().position, activeLot.GetEntrance().direction);
+            (selectedDoorPosition, doorDirection) = activeLot.GetEntrance();
             clickerState = ClickerState.Select;
             DrawBorderSelection();
         });
@@ -610,8 +616,11 @@ public class TileClicker : MonoBehaviour
             mapToCheck = indoorMap;
         }
 
-        foreach (Vector3Int neighbourPosition in neighbourPositions)
+        // Rotating starts after the current direction, so each side bordering the floor comes in turn
+        int start = skipCurrentRotation ? Array.FindIndex(neighbourPositions, n => (Vector3)n / 2 == doorDirection) + 1 : 0;
+        for (var i = start; i < start + neighbourPositions.Length; i++)
         {
+            Vector3Int neighbourPosition = neighbourPositions[i % neighbourPositions.Length];
             Vector3 direction = (Vector3)neighbourPosition / 2;
             if (skipCurrentRotation && direction == doorDirection)
             {

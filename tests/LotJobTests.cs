@@ -317,6 +317,19 @@ public class LotJobTests
     }
 
     [Fact]
+    public void ALotChosenInTheShopsListOrAfterACancelledDoorChangeKeepsItsOwnDoorOnConfirm()
+    {
+        var game = new Game();
+        game.Run("tap 0.5 2.5", "click InformationButton", "click ShopsButton", "click LotInfo 3", "click EditButton", "click ConfirmButton");
+        Assert.Equal(new Vector3Int(3, 2, 0), LotScene.At(3).GetLotInformation().EntranceTilePosition);
+
+        game.Run("click EditButton", "click ExpandButton", "tap 2.5 2.5", "click DoorButton", "tap 2.5 2.5", "click CloseButton",
+                 "click EditButton", "click ExpandButton", "tap 2.5 2.5", "click ConfirmButton");
+        Assert.Same(LotScene.At(2), LotScene.At(3));
+        Assert.Equal(new Vector3Int(3, 2, 0), LotScene.At(3).GetLotInformation().EntranceTilePosition);
+    }
+
+    [Fact]
     public void PauseWorksAgainAfterALotBuildIsConfirmed()
     {
         var game = new Game();
