@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UIElements;
 
 public class LotListInfoScreen : MonoBehaviour
@@ -13,6 +15,7 @@ public class LotListInfoScreen : MonoBehaviour
     private const string Invisible = "invisible";
     
     private ScrollView lotInformationScrollView;
+    private readonly List<UnityAction> removeRowListeners = new List<UnityAction>();
 
     private void Start()
     {
@@ -22,21 +25,37 @@ public class LotListInfoScreen : MonoBehaviour
         
         lotInformationList.DataChanged.AddListener(Setup);
     }
+
+    private void OnDestroy()
+    {
+        lotInformationList.DataChanged.RemoveListener(Setup);
+    }
     
     private void Setup()
     {
-        // Clear all listed lots
+        // Clear all listed lots and the listeners of their rows
+        removeRowListeners.ForEach(removeListeners => removeListeners());
+        removeRowListeners.Clear();
         lotInformationScrollView.Clear();
 
         foreach (var lotInformation in lotInformationList.GetEntries())
         {
             var template = lotInfoTemplate.Instantiate();
+            UnityAction contractChanged = () => SetContractData(template, lotInformation.ContractData);
+            UnityAction contractLengthChanged = () => SetContractLength(template, lotInformation.ContractData.ContractLength);
+            UnityAction maintenanceChanged = () => SetMaintenanceLevel(template, lotInformation.MaintenanceLevel);
 
             SetContractData(template, lotInformation.ContractData);
-            lotInformation.ContractData.ContractChanged.AddListener(() => SetContractData(template, lotInformation.ContractData));
-            lotInformation.ContractData.ContractLengthChanged.AddListener(() => SetContractLength(template, lotInformation.ContractData.ContractLength));
+            lotInformation.ContractData.ContractChanged.AddListener(contractChanged);
+            lotInformation.ContractData.ContractLengthChanged.AddListener(contractLengthChanged);
             SetMaintenanceLevel(template, lotInformation.MaintenanceLevel);
-            lotInformation.ValueChanged.AddListener(() => SetMaintenanceLevel(template, lotInformation.MaintenanceLevel));
+            lotInformation.ValueChanged.AddListener(maintenanceChanged);
+            removeRowListeners.Add(() =>
+            {
+                lotInformation.ContractData.ContractChanged.RemoveListener(contractChanged);
+                lotInformation.ContractData.ContractLengthChanged.RemoveListener(contractLengthChanged);
+                lotInformation.ValueChanged.RemoveListener(maintenanceChanged);
+            });
             template.Q<Label>("UpkeepLabel").text = lotInformation.Upkeep.ToString("C0", CultureInfo.CreateSpecificCulture("de-AT"));
             template.Q<Label>("RentLabel").text = lotInformation.ContractData.Rent.ToString("C0", CultureInfo.CreateSpecificCulture("de-AT"));
             template.Q<Label>("MaintenanceLabel").style.display = DisplayStyle.None;

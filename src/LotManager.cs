@@ -224,6 +224,7 @@ public class LotManager : MonoBehaviour
             if (shops.Count == 0)
             {
                 Debug.LogError("No shops found!");
+                continue;
             }
 
             ShopData newShopData = shops[Random.Range(0, shops.Count)];

@@ -48,7 +48,11 @@ public class ProductsList : VisualElement
     {
         foreach (var child in List.Children())
         {
-            productEntryPool.Release(child);
+            // A hidden row is already back in the pool
+            if (child.style.display == DisplayStyle.Flex)
+            {
+                productEntryPool.Release(child);
+            }
         }
     }
 

@@ -50,6 +50,20 @@ public class LotJobRuleTests
     }
 
     [Fact]
+    public void OfferDayKeepsTheOffersFoundWhenACategoryHasNoMatchingShop()
+    {
+        new Game();
+        var lot = LotScene.At(2);
+        Game.Field<ShopDataList>(lot, "availableShops").Value.RemoveAll(s => s.shopCategoryData.name == "Shoes");
+        lot.SetRealtorWorking(new RealtorContract(Realtors[1], new List<string> { "Clothes", "Shoes" }));
+        for (int day = 0; day < 7; day++) lot.DayPassed();
+
+        Assert.Equal(LotState.Offers, lot.GetLotState());
+        Assert.NotEmpty(lot.GetOffers());
+        Assert.All(lot.GetOffers(), offer => Assert.Equal("Clothes", offer.ShopData.shopCategoryData.name));
+    }
+
+    [Fact]
     public void RealtorsTooSmallForTheLotOrTooDearAreDisabled()
     {
         var game = new Game();

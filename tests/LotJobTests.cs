@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Tilemaps;
+using UnityEngine.UIElements;
 using Xunit;
 
 /// <summary>The lots of the running scene by their cell on row y = 2 (A at 0 and 1, B 2, C 3, D 4, E 5, F 6), and what the scripts hold.</summary>
@@ -327,6 +328,17 @@ public class LotJobTests
                  "click EditButton", "click ExpandButton", "tap 2.5 2.5", "click ConfirmButton");
         Assert.Same(LotScene.At(2), LotScene.At(3));
         Assert.Equal(new Vector3Int(3, 2, 0), LotScene.At(3).GetLotInformation().EntranceTilePosition);
+    }
+
+    [Fact]
+    public void ShopsListRowsOfAnEarlierBuildAreNoLongerUpdated()
+    {
+        var game = new Game();
+        var list = Game.Field<ScrollView>(Game.Find<LotListInfoScreen>("InfoPopup"), "lotInformationScrollView");
+        var oldRow = list[0];
+        game.Run("tap 3.5 2.5", "click EditButton", "click ReleaseButton", "tap 3.5 2.5", "click ConfirmButton");
+        LotScene.At(0).GetContractData().ContractLength = 3;
+        Assert.Equal(("4", "3"), (oldRow.Q<Label>("ContractLength").text, list[0].Q<Label>("ContractLength").text));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UIElements;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -82,6 +83,29 @@ public class LotRulesTests
             lot.LotState = state;
 
         Assert.Equal(new[] { true, false }, seen);
+    }
+
+    [Fact]
+    public void ProductRowsClearedTwiceEachShowOneProduct()
+    {
+        var list = new ProductsList();
+        list.Add(new ScrollView { name = "List" });
+        var products = new List<ProductData>();
+        foreach (var name in new[] { "Shirt", "Jeans", "Boots" })
+        {
+            products.Add(ScriptableObject.CreateInstance<ProductData>());
+            products[^1].name = name;
+        }
+        list.AddProduct(products[0], 20);
+        list.AddProduct(products[1], 30);
+        list.ClearList();
+        list.ClearList();
+        products.ForEach(product => list.AddProduct(product, 60));
+
+        var names = new List<string>();
+        foreach (var row in list.Q<ScrollView>("List").Children()) names.Add(row.Q<Label>("Name").text);
+        names.Sort();
+        Assert.Equal(new[] { "Boots", "Jeans", "Shirt" }, names);
     }
 
     [Fact]
