@@ -55,6 +55,11 @@ public class DisplayContractInformation : MonoBehaviour, IDisplayInformation
         mallMoney.valueChanged.AddListener(CheckTerminateButton);
     }
 
+    private void OnDestroy()
+    {
+        mallMoney.valueChanged.RemoveListener(CheckTerminateButton);
+    }
+
     public void Display(ContractData contractData)
     {
         currentContractData = contractData;

@@ -72,6 +72,12 @@ public class DisplayLotInformation : MonoBehaviour, IDisplayInformation
         gradient.SetKeys(gradienColors, gradienAlpha);
     }
 
+    private void OnDestroy()
+    {
+        selectedObject.valueChanged.RemoveListener(LotChanged);
+        mallMoney.valueChanged.RemoveListener(CheckRenovationButton);
+    }
+
     /// <summary>
     /// Show the screen and the information about the selected lot.
     /// </summary>

@@ -46,6 +46,12 @@ public class DisplayUnassignedInformation : MonoBehaviour, IDisplayInformation
         }
 
         mallMoney.valueChanged.AddListener(CheckPrices);
+        CheckPrices();
+    }
+
+    private void OnDestroy()
+    {
+        mallMoney.valueChanged.RemoveListener(CheckPrices);
     }
 
     /// <summary>

@@ -73,6 +73,13 @@ public class RealtorScreen : MonoBehaviour
         SetupProducts();
     }
 
+    private void OnDestroy()
+    {
+        mallMoney.valueChanged.RemoveListener(CheckRealtorButtonsCosts);
+        mallMoney.valueChanged.RemoveListener(CheckHireButton);
+        mallRating.valueChanged.RemoveListener(UpdateProducts);
+    }
+
     public void ShowRealtorScreen(int shopSize)
     {
         realtorsContainer.RemoveFromClassList(Hidden);
