@@ -187,7 +187,7 @@ public class BuildCreator : MonoBehaviour
         hidePricePreview.Raise();
     }
 
-    public void ObjectedSelected(OutsideObjectBase obj)
+    public void ObjectSelected(OutsideObjectBase obj)
     {
         selectedObj = obj;
     }
@@ -218,7 +218,7 @@ public class BuildCreator : MonoBehaviour
 
     private void UpdatePreview()
     {
-        // set tile on new gird position
+        // remove the tile from the old grid position
         previewMap.SetTile(lastGridPosition, null);
         if (lastPreviewDeleteMap != null)
         {
@@ -227,7 +227,7 @@ public class BuildCreator : MonoBehaviour
         
         hidePricePreview.Raise();
 
-        // set tile on old gird position
+        // set tile on the new grid position
         previewMap.SetTile(currentGridPosition, selectedObj.TileBase);
 
         if (selectedObj.PlaceType == PlaceType.Erase)

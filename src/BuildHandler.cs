@@ -59,6 +59,6 @@ public class BuildHandler : MonoBehaviour
     
     private void BtnClicked(ClickEvent evt, OutsideObjectBase item)
     {
-        buildCreator.ObjectedSelected(item);        
+        buildCreator.ObjectSelected(item);        
     }
 }

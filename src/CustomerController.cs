@@ -204,13 +204,13 @@ public class CustomerController : MonoBehaviour, IPointerDownHandler, IPointerUp
         this.agent.destination = this.mallEntryPosition;
     }
 
-    private void VisitShop(ShoppingListEntry entry, ContractData shopData, Vector3 entrance)
+    private void VisitShop(ShoppingListEntry entry, ContractData contract, Vector3 entrance)
     {
         this.customerState = CustomerState.Shopping;
         this.currentTarget = entrance;
         this.agent.destination = entrance;
         this.CustomerData.CurrentEntry = entry;
-        this.CustomerData.CurrentShop = shopData;
+        this.CustomerData.CurrentShop = contract;
         this.CustomerData.ShoppingListChangedEvent.Invoke();
     }
 

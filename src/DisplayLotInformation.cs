@@ -56,20 +56,20 @@ public class DisplayLotInformation : MonoBehaviour, IDisplayInformation
         Color lightGreen = new(0.5546875f, 0.734375f, 0.44140625f);
         Color darkGreen = new(0.140625f, 0.35546875f, 0.29296875f);
 
-        var gradienColors = new GradientColorKey[5];
-        gradienColors[0] = new GradientColorKey(red, 1f);
-        gradienColors[1] = new GradientColorKey(orange, 0.75f);
-        gradienColors[2] = new GradientColorKey(yellow, 0.5f);
-        gradienColors[3] = new GradientColorKey(lightGreen, 0.25f);
-        gradienColors[4] = new GradientColorKey(darkGreen, 0f);
+        var gradientColors = new GradientColorKey[5];
+        gradientColors[0] = new GradientColorKey(red, 1f);
+        gradientColors[1] = new GradientColorKey(orange, 0.75f);
+        gradientColors[2] = new GradientColorKey(yellow, 0.5f);
+        gradientColors[3] = new GradientColorKey(lightGreen, 0.25f);
+        gradientColors[4] = new GradientColorKey(darkGreen, 0f);
 
-        var gradienAlpha = new GradientAlphaKey[5];
-        gradienAlpha[0] = new GradientAlphaKey(1, 1f);
-        gradienAlpha[1] = new GradientAlphaKey(1, 0.75f);
-        gradienAlpha[2] = new GradientAlphaKey(1, 0.5f);
-        gradienAlpha[3] = new GradientAlphaKey(1, 0.25f);
-        gradienAlpha[4] = new GradientAlphaKey(1, 0f);
-        gradient.SetKeys(gradienColors, gradienAlpha);
+        var gradientAlphas = new GradientAlphaKey[5];
+        gradientAlphas[0] = new GradientAlphaKey(1, 1f);
+        gradientAlphas[1] = new GradientAlphaKey(1, 0.75f);
+        gradientAlphas[2] = new GradientAlphaKey(1, 0.5f);
+        gradientAlphas[3] = new GradientAlphaKey(1, 0.25f);
+        gradientAlphas[4] = new GradientAlphaKey(1, 0f);
+        gradient.SetKeys(gradientColors, gradientAlphas);
     }
 
     private void OnDestroy()

@@ -72,7 +72,7 @@ public class DisplayTransactions : MonoBehaviour
     {
         var month = currentMonth.Value;
         var year = currentYear.Value;
-        var sumsPerMonth = transactionData.GetSumsPerTypeForMonth(month, year);
+        var sumsPerType = transactionData.GetSumsPerTypeForMonth(month, year);
 
         float sum = 0;
 
@@ -83,7 +83,7 @@ public class DisplayTransactions : MonoBehaviour
         monthLabel.text = month.ToString() + " M " + year.ToString() + " Y";
 
         var transactionList = transactionListContainer.Q<VisualElement>("TransactionList");
-        foreach (var pair in sumsPerMonth)
+        foreach (var pair in sumsPerType)
         {
             var transactionLabel = transactionList.Children().First(ve => (TransactionType)ve.userData == pair.Key) as Label;
             var amountString = pair.Value.ToString("C0", System.Globalization.CultureInfo.CreateSpecificCulture("de-AT"));

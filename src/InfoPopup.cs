@@ -39,10 +39,10 @@ public class InfoPopup : MonoBehaviour
 
     public TemplateContainer AddScreen(VisualTreeAsset screen, InfoPopupScreens screenType)
     {
-        var overviewScreen = screen.Instantiate();
-        container.Insert(0, overviewScreen);
-        screens.Add(screenType, overviewScreen);
-        return overviewScreen;
+        var screenInstance = screen.Instantiate();
+        container.Insert(0, screenInstance);
+        screens.Add(screenType, screenInstance);
+        return screenInstance;
     }
 
     public void ShowPopup(InfoPopupScreens screenType)

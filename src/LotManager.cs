@@ -112,14 +112,14 @@ public class LotManager : MonoBehaviour
         renovationFinishedNotificationData = new NotificationData("Renovation completed",
                                                                   emptyLotTexture,
                                                                   lotDetails.NotificationClick,
-                                                                  priority: 5);
+                                                                  duration: 5);
         renovationNotificationData = new NotificationData("This lot needs to be renovated!",
                                                           null,
                                                           lotDetails.NotificationClick);
         urgentRenovationNotificationData = new NotificationData("This lot will burn any minute!",
                                                                 null,
                                                                 lotDetails.NotificationClick,
-                                                                priority: int.MaxValue);
+                                                                duration: int.MaxValue);
         contractCantBeRenewedData = new NotificationData("This contract can't\nbe renewed, the lot\nis not renovated!",
                                                          emptyLotTexture,
                                                          lotDetails.NotificationClick);
@@ -184,21 +184,21 @@ public class LotManager : MonoBehaviour
 
     private void GenerateOffer()
     {
-        List<string> filterCategoryIndex = new();
+        List<string> chosenCategories = new();
 
         for (var i = 0; i < order.Realtor.OffersPerWeek; i++)
         {
             string category = order.SelectedFilters[Random.Range(0, order.SelectedFilters.Count)];
 
-            if (order.Realtor.BenefitType == RealtorBenefit.CategoryFilters && filterCategoryIndex.Count < order.SelectedFilters.Count)
+            if (order.Realtor.BenefitType == RealtorBenefit.CategoryFilters && chosenCategories.Count < order.SelectedFilters.Count)
             {
-                while (filterCategoryIndex.Contains(category))
+                while (chosenCategories.Contains(category))
                 {
                     category = order.SelectedFilters[Random.Range(0, order.SelectedFilters.Count)];
                 }
             }
 
-            filterCategoryIndex.Add(category);
+            chosenCategories.Add(category);
 
             float rating = Mathf.Max(mallRating.Value, 1);
             float newRating = rating;
@@ -424,7 +424,7 @@ public class LotManager : MonoBehaviour
             disasterNotificationData = new NotificationData(disasterData.Description,
                                                             disasterData.Icon,
                                                             lotDetails.NotificationClick,
-                                                            priority: int.MaxValue);
+                                                            duration: int.MaxValue);
 
             notificationEvent.Raise(disasterNotificationData);
             disposeNotificationEvent.Raise(urgentRenovationNotificationData);

@@ -18,14 +18,14 @@ public class NotificationData
     public int Duration { get; set; }
 
     /// <summary>
-    /// Importance defaults to Normal and Duration (priority, in days) to int.MaxValue.
+    /// Importance defaults to Normal and Duration (in days) to int.MaxValue.
     /// </summary>
-    public NotificationData(string text, Sprite icon, UnityAction clickAction, NotificationImportance importance = NotificationImportance.Normal, int priority = int.MaxValue)
+    public NotificationData(string text, Sprite icon, UnityAction clickAction, NotificationImportance importance = NotificationImportance.Normal, int duration = int.MaxValue)
     {
         Text = text;
         Icon = icon;
         ClickAction = clickAction;
         Importance = importance;
-        Duration = priority;
+        Duration = duration;
     }
 }

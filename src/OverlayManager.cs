@@ -65,12 +65,12 @@ public class OverlayManager : MonoBehaviour
 
         // Each instance owns a separate "LotOverlay" tilemap on the "Overlay" sorting layer, so
         // clearing or destroying it affects only this lot.
-        var tilemap = new GameObject("LotOverlay");
-        tilemap.AddComponent<Tilemap>();
-        var renderer = tilemap.AddComponent<TilemapRenderer>();
+        var tilemapObject = new GameObject("LotOverlay");
+        tilemapObject.AddComponent<Tilemap>();
+        var renderer = tilemapObject.AddComponent<TilemapRenderer>();
         renderer.sortingLayerName = "Overlay";
-        tilemap.transform.SetParent(grid.transform);
-        overlayTilemap = tilemap.GetComponent<Tilemap>();
+        tilemapObject.transform.SetParent(grid.transform);
+        overlayTilemap = tilemapObject.GetComponent<Tilemap>();
 
         animator = GetComponent<Animator>();
     }

@@ -196,8 +196,8 @@ public class RealtorScreen : MonoBehaviour
         foreach (var toggle in productToggles)
         {
             var product = (ProductData) toggle.userData;
-            var mallSize = Mathf.Max(mallRating.Value, 1);
-            if (product.minRating <= mallSize)
+            var rating = Mathf.Max(mallRating.Value, 1);
+            if (product.minRating <= rating)
             {
                 toggle.SetEnabled(true);
             }

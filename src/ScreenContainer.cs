@@ -25,8 +25,8 @@ public class ScreenContainer : MonoBehaviour
 
     public void AddScreen(VisualTreeAsset screen)
     {
-        var welcomeScreenInstance = screen.Instantiate();
-        Container.Insert(0, welcomeScreenInstance);
+        var screenInstance = screen.Instantiate();
+        Container.Insert(0, screenInstance);
     }
 
     public void ShowPopup(UnityAction callback)

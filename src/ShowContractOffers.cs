@@ -166,12 +166,12 @@ public class ShowContractOffers : MonoBehaviour
         var label = document.rootVisualElement.Q<Label>("CategoryOverviewLabel");
         label.text = "Shops per category: ";
 
-        var dictionary = new Dictionary<Color, int>();
+        var shopsPerCategory = new Dictionary<Color, int>();
         
         // Fill the dictionary with all available categories
         foreach (var shopCategoryData in shopDataList.GetAvailableCategories())
         {
-            dictionary.Add(shopCategoryData.color, 0);
+            shopsPerCategory.Add(shopCategoryData.color, 0);
         }
 
         // Count number of shops per category
@@ -179,7 +179,7 @@ public class ShowContractOffers : MonoBehaviour
         {
             if (contractData.ShopData != null)
             {
-                dictionary[contractData.ShopData.shopCategoryData.color] += 1;
+                shopsPerCategory[contractData.ShopData.shopCategoryData.color] += 1;
             }
         }
 
@@ -187,9 +187,9 @@ public class ShowContractOffers : MonoBehaviour
         // This is a strange way to do that, but the "rich-text" option didn't work with this version of UI-Toolkit...
         foreach (var shopCategoryData in shopDataList.GetAvailableCategories())
         {
-            if (dictionary.ContainsKey(shopCategoryData.color))
+            if (shopsPerCategory.ContainsKey(shopCategoryData.color))
             {
-                label.text += shopCategoryData.name + ": " + dictionary[shopCategoryData.color] + " ";
+                label.text += shopCategoryData.name + ": " + shopsPerCategory[shopCategoryData.color] + " ";
             }
         }
         

@@ -10,10 +10,10 @@ public class SubGoal
     public Dictionary<string, int> sgoals;
     public bool remove;
 
-    public SubGoal(string condition, int i, bool r)
+    public SubGoal(string condition, int value, bool remove)
     {
-        remove = r;
+        this.remove = remove;
         sgoals = new Dictionary<string, int>();
-        sgoals.Add(condition, i);
+        sgoals.Add(condition, value);
     }
 }

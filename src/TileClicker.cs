@@ -598,8 +598,8 @@ public class TileClicker : MonoBehaviour
     private void CheckFullRelease()
     {
         int amountTiles = activeLot.GetTilePositionsCount();
-        int amountSync = selectedReleaseTilePositions.Count - selectedExpandTilePositions.Count;
-        if (amountSync == amountTiles)
+        int amountReleased = selectedReleaseTilePositions.Count - selectedExpandTilePositions.Count;
+        if (amountReleased == amountTiles)
         {
             releaseFullLot = true;
             return;

@@ -65,16 +65,16 @@ public class TransactionData : ScriptableObject
 
     public float GetCurrentCashflow()
     {
-        float balance = 0;
+        float cashflow = 0;
 
         foreach (var td in transactions)
         {
             if (td.Year == year.Value && td.Month == month.Value)
             {
-                balance += td.Amount;
+                cashflow += td.Amount;
             }
         }
 
-        return balance;
+        return cashflow;
     }
 }
