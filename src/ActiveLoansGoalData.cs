@@ -31,6 +31,6 @@ public class ActiveLoansGoalData : GoalData
     protected override (bool, int) ReachedGoal()
     {
         activeLoans = loanInfos.Count(loanInfo => loanInfo.LoanActive);
-        return (activeLoans < 1, 100-(int)((float)activeLoans/(float)loanInfos.Count*100));
+        return (activeLoans < 1, 100-(int)((float)activeLoans/loanInfos.Count*100));
     }
 }

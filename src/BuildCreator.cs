@@ -30,7 +30,7 @@ public class BuildCreator : MonoBehaviour
     private bool holdActive;
     private BoundsInt bounds;
     private Tilemap finalMap;
-    private System.Collections.Generic.List<Tilemap> tilemaps;
+    private List<Tilemap> tilemaps;
     private int buildContainerWidth;
     private int buildContainerHeight;
     private Tilemap lastPreviewDeleteMap;
@@ -52,7 +52,7 @@ public class BuildCreator : MonoBehaviour
         playerInput.actions["Cancel"].performed += Cancel;
 
         finalMap = environmentMap; // initially draw environment
-        tilemaps = new System.Collections.Generic.List<Tilemap> { streetMap, decoMap, environmentMap };
+        tilemaps = new List<Tilemap> { streetMap, decoMap, environmentMap };
     }
 
     private void OnDestroy()

@@ -35,6 +35,6 @@ public class DisasterBuildingsGoalData : GoalData
     protected override (bool, int) ReachedGoal()
     {
         disasterBuildings = lotInformationList.GetEntries().Count(lotInformation => lotInformation.HasDisaster);
-        return (disasterBuildings < 1, 100-(int)((float)disasterBuildings/(float)lotInformationList.Count()*100));
+        return (disasterBuildings < 1, 100-(int)((float)disasterBuildings/lotInformationList.Count()*100));
     }
 }

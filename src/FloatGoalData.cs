@@ -28,7 +28,7 @@ public class FloatGoalData : GoalData
 
     protected override (bool, int) ReachedGoal()
     {
-        var percentValue = (int)((float)variableToWatch.Value / (float)value * 100);
+        var percentValue = (int)(variableToWatch.Value / value * 100);
         switch (comparisonType)
         {
             case ComparisonType.Lower:

@@ -30,9 +30,9 @@ public class InfoPopup : MonoBehaviour
         tabButtons.Add(InfoPopupScreens.Overview, tabsContainer.Q<Button>("OverviewButton"));
         tabsContainer.Q<Button>("OverviewButton").clicked += () => ShowScreen(InfoPopupScreens.Overview);
         tabButtons.Add(InfoPopupScreens.Finances, tabsContainer.Q<Button>("FinancesButton"));
-        tabsContainer.Q<Button>("FinancesButton").clicked += () => ShowScreen(InfoPopupScreens.Finances);; 
+        tabsContainer.Q<Button>("FinancesButton").clicked += () => ShowScreen(InfoPopupScreens.Finances);
         tabButtons.Add(InfoPopupScreens.Marketing, tabsContainer.Q<Button>("MarketingButton"));
-        tabsContainer.Q<Button>("MarketingButton").clicked += () => ShowScreen(InfoPopupScreens.Marketing);; 
+        tabsContainer.Q<Button>("MarketingButton").clicked += () => ShowScreen(InfoPopupScreens.Marketing);
         tabButtons.Add(InfoPopupScreens.Shops, tabsContainer.Q<Button>("ShopsButton"));
         tabsContainer.Q<Button>("ShopsButton").clicked += () => ShowScreen(InfoPopupScreens.Shops);
     }

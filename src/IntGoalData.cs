@@ -26,7 +26,7 @@ public class IntGoalData : GoalData
     protected override (bool, int) ReachedGoal()
     {
         
-        var percentValue = (int)((float)variableToWatch.Value / (float)value * 100);
+        var percentValue = (int)((float)variableToWatch.Value / value * 100);
         switch (comparisonType)
         {
             case ComparisonType.Lower:

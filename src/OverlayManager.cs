@@ -178,7 +178,7 @@ public class OverlayManager : MonoBehaviour
         int currentSpriteIndex = 0;
         // The delay grows with the sprite count, so 6 sprites give 6 / 60 = 0.1 seconds per frame,
         // and the 0.2 default is always overwritten before use.
-        animationDelay = (float)sprites.Count / (float)60;
+        animationDelay = sprites.Count / 60f;
 
         // Loops forever and ends only through StopCoroutine in ShowOverlay or when this object is
         // disabled or destroyed.

@@ -15,7 +15,7 @@ public class PauseFrame : MonoBehaviour
 
     private void Start()
     {
-        secondsPerDay.valueChanged.AddListener(new UnityEngine.Events.UnityAction(() =>
+        secondsPerDay.valueChanged.AddListener(() =>
         {
             if (secondsPerDay.Value >= float.PositiveInfinity)
             {
@@ -25,7 +25,7 @@ public class PauseFrame : MonoBehaviour
             {
                 HideFrame();
             }
-        }));
+        });
     }
 
     private void ShowFrame()

@@ -39,7 +39,6 @@ public class ProductsList : VisualElement
     {
         VisualElement element = productEntryPool.Get();
         element.Q<Label>("Name").text = product.name;
-        VisualElement icon = element.Q<VisualElement>("Icon");
         // The "C0" format in the de-AT culture gives a currency string with no decimal places.
         element.Q<Label>("Price").text = price.ToString("C0", CultureInfo.CreateSpecificCulture("de-AT"));
     }

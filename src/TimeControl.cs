@@ -42,9 +42,8 @@ public class TimeControl : MonoBehaviour
         int i = 0;
         foreach (VisualElement button in timeControlButtons)
         {
-            int j = i;
-            button.RegisterCallback<ClickEvent, float>(SetSimulationSpeed, speedSettings[j]);
-            if (speedSettings[j].Equals(secondsPerDay.Value))
+            button.RegisterCallback<ClickEvent, float>(SetSimulationSpeed, speedSettings[i]);
+            if (speedSettings[i].Equals(secondsPerDay.Value))
             {
                 button.AddToClassList(Selected);
             }
