@@ -25,3 +25,26 @@ public abstract class BaseListener<T, TEvent, TResponse> : MonoBehaviour, IEvent
         Response.Invoke(data);
     }
 }
+
+public abstract class BaseListener<TEvent, TResponse> : MonoBehaviour, IEventListener
+    where TEvent : BaseEvent
+    where TResponse : UnityEvent
+{
+    public TEvent Event;
+    public TResponse Response;
+
+    private void OnEnable()
+    {
+        Event.RegisterListener(this);
+    }
+
+    private void OnDisable()
+    {
+        Event.UnregisterListener(this);
+    }
+
+    public void OnEventRaised()
+    {
+        Response.Invoke();
+    }
+}
